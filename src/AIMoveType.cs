@@ -1,0 +1,11 @@
+using UnityEngine;
+
+/// <summary>
+/// How an AI moves: standing still, walking or running.
+/// </summary>
+public enum AIMoveType
+{
+	stand,
+	walk,
+	run,
+}

@@ -1,0 +1,14 @@
+using UnityEngine;
+
+
+
+/// <summary>
+/// Graphics levels ordered from lowest to highest.
+/// </summary>
+public enum QualityPreset
+{
+	Low,
+	Medium,
+	High,
+	Ultra
+}

@@ -1,0 +1,13 @@
+using UnityEngine;
+
+/// <summary>
+/// Upgrade categories; NONE means no upgrade.
+/// </summary>
+public enum UpgradeType
+{
+	NONE,
+	SPEED,
+	HANDLING,
+	STRENGTH,
+	FUEL,
+}
