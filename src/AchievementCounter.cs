@@ -91,12 +91,12 @@ public class AchievementCounter : MonoBehaviour {
     #region EventHandling
 
     private void OnGeneralEvent(RaceEvents.EventType type, float timeStamp) {
-        // A restart keeps the unlocked list; only a fresh GAME_BEGIN clears it, and the flag is
+        // A restart keeps the unlocked list; only a fresh GAME_START clears it, and the flag is
         // consumed by that begin.
         if (type == RaceEvents.EventType.GAME_RESTART) {
             restarted = true;
         }
-        else if (type == RaceEvents.EventType.GAME_BEGIN) {
+        else if (type == RaceEvents.EventType.GAME_START) {
             if (!restarted) {
                 Reset();
             }

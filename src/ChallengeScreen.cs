@@ -113,7 +113,7 @@ public sealed class ChallengeScreen : FriendSelector {
 		}
 		// Derived from the same empty-result test as the branch above, so it always agrees with
 		// the popup that was shown.
-		gameoverScreen.challengeResult = string.IsNullOrEmpty(req.result) ? ServerResponse.ERROR : ServerResponse.SUCCES;
+		gameoverScreen.challengeResult = string.IsNullOrEmpty(req.result) ? ServerResponse.ERROR : ServerResponse.SUCCESS;
 		challenging = false;
 	}
 }

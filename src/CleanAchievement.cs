@@ -12,7 +12,7 @@ public class CleanAchievement : Achievement {
     public int threshold = 60;
 
     /// <summary>
-    /// Infinity makes the elapsed time negative until GAME_BEGIN sets a real start.
+    /// Infinity makes the elapsed time negative until GAME_START sets a real start.
     /// </summary>
     private float lastCollision = float.PositiveInfinity;
 
@@ -55,7 +55,7 @@ public class CleanAchievement : Achievement {
     }
 
     public void OnGeneralEvent(RaceEvents.EventType type, float timestamp) {
-        if (type == RaceEvents.EventType.GAME_BEGIN) {
+        if (type == RaceEvents.EventType.GAME_START) {
             lastCollision = timestamp;
         }
     }

@@ -45,7 +45,7 @@ public class FacebookProfile : Profile {
 		yield return req.Start();
 
 		switch (req.result) {
-			case ServerResponse.Ok:
+			case ServerResponse.SUCCESS:
 				Debug.Log("[PR] Profile uploaded");
 				yield break;
 			default:

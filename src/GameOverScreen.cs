@@ -117,6 +117,7 @@ public class GameOverScreen : GuiScreen {
 				 challenged= activeChallenge != null;
 			
 			DrawUpperBlock(challenged, loggedIn);
+			if ( !challenged && Globals.allowChallenges ) DrawLowerBlock();
 			DrawPagingButtons();
 		}
 	}
@@ -347,12 +348,10 @@ public class GameOverScreen : GuiScreen {
 	}
 	
 	/// <summary>
-	/// Returns early, without drawing, until a challenge result is known.
+	/// The way into ChallengeScreen, drawn on a normal run while challenges are allowed; the bonus
+	/// shows +0 until a challenge result is known.
 	/// </summary>
 	void DrawLowerBlock( ) {
-		// Challenge did not take place
-		if( challengeResult == ServerResponse.UNKNOWN ) return;
-		
 		GUIStyle s			 = GUIStyles.GetStyle("inset_background");
 		GUI.Label( Master2D.Rectangle("GAME_OVER_BOTTOM"), string.Empty, s );
 		
@@ -528,12 +527,12 @@ public class GameOverScreen : GuiScreen {
 	}
 
 	/// <summary>
-	/// LEVEL_READY clears the post state for a new race; GAME_ENDED posts automatically in
+	/// GAME_START clears the post state for a new race; GAME_ENDED posts automatically in
 	/// challenge mode.
 	/// </summary>
 	void OnGeneralEvent( RaceEvents.EventType type, float timestamp ) {
 		// Reset post checks
-		if( type == RaceEvents.EventType.LEVEL_READY ) {
+		if( type == RaceEvents.EventType.GAME_START ) {
 			posted = false;
 			challengeResult = ServerResponse.UNKNOWN;
 		}

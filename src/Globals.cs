@@ -8,4 +8,5 @@ public static class Globals {
 	public static readonly string numberFormat = "#,#0";
 	public static readonly Color lineColor = new Color(0.5f, 0.5f, 0.5f, 0.5f);
 	public static readonly bool allowChallenges = true;
+	public static bool useMobileControls { get { return Application.platform == RuntimePlatform.Android || Application.platform == RuntimePlatform.IPhonePlayer; } }
 }

@@ -748,7 +748,7 @@ public class HUDIcon:MonoBehaviour
 		}
 		// Frame and atlas UVs above are refreshed even when nothing is dirty; only the position
 		// and mesh shape work below is skipped when the texture is null or nothing changed.
-		if (texture == null || !dirty || rectangleSettings == null)
+		if (texture == null || rectangleSettings == null || !dirty)
 		{
 			return;
 		}

@@ -190,7 +190,8 @@ public class HeavyTraffic : MonoBehaviour
     // setup speed for normal traffic
     private void SlowDownOtherTraffic(CarRoadNavigation firstCar)
     {
-        foreach (CarRoadNavigation car in trafficManager.carsOnRoad)
+        // Over a copy, since Retire removes cars from carsOnRoad.
+        foreach (CarRoadNavigation car in trafficManager.carsOnRoad.ToArray())
         {
             // ignore player and first car
             if (car == game.playerCar || car == firstCar)

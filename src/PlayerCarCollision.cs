@@ -87,7 +87,7 @@ public class PlayerCarCollision : CarCollision {
 		// While invulnerable the event and life loss are skipped, but boost disable, boost point
 		// reset, shake and sound still happen.
 		if (!invulnerable) {
-			RaceEvents.PlayerCollided(target == null ? RaceEvents.CollisionType.Wall : RaceEvents.CollisionType.Car, target == null ? null : target.gameObject);
+			RaceEvents.PlayerCollided(target == null ? RaceEvents.CollisionType.ENVIRONMENT : RaceEvents.CollisionType.OPPONENT_VEHICLE, target == null ? null : target.gameObject);
 		}
 		
 		if (boost != null) {

@@ -12,7 +12,7 @@ public class RegisterGameAnalytics {
     }
 
     private void OnStateChange(RaceEvents.EventType state, float timeStamp) {
-        if (state == RaceEvents.EventType.GAME_BEGIN) {
+        if (state == RaceEvents.EventType.GAME_START) {
             // Missing selections fall back to default info objects, so a name is still sent.
             LevelInfo levelInfo = LevelSelection.selectedLevel ?? new LevelInfo();
             VehicleInfo vehicleInfo = VehicleSelection.selectedVehicle ?? new VehicleInfo();

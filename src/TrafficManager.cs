@@ -412,9 +412,8 @@ public class TrafficManager : MonoBehaviour
 	public CarRoadNavigation GetNextCar(CarRoadNavigation carona)
 	{
 		int rankIndex = carona.rank;
-		// Returns null when rank is the second-to-last or last index, so the last car also gets no
-		// next car.
-		if(rankIndex >= carsOnRoad.Count - 2 || rankIndex < 0)
+		// Returns null for the last index: the front-most car has no next car.
+		if(rankIndex >= carsOnRoad.Count - 1 || rankIndex < 0)
 		{
 			return null;
 		}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+/// <summary>
+/// Marks an animated character; CrewMember requires it.
+/// </summary>
+public class AnimationProperties : MonoBehaviour {
+}

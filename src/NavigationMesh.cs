@@ -1,0 +1,7 @@
+using UnityEngine;
+
+/// <summary>
+/// The mesh of navigation polygons a Navigator moves on.
+/// </summary>
+public class NavigationMesh : MonoBehaviour {
+}

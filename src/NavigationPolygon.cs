@@ -1,0 +1,7 @@
+using UnityEngine;
+
+/// <summary>
+/// One polygon of a NavigationMesh.
+/// </summary>
+public class NavigationPolygon {
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+/// <summary>
+/// A progress bar that LevelInitialization can hold.
+/// </summary>
+public class StatusBar : MonoBehaviour {
+}
