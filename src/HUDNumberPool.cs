@@ -48,8 +48,6 @@ public class HUDNumberPool : MonoBehaviour {
         GameObject newElement = new GameObject("digits");
         newElement.layer = gameObject.layer;
         newElement.transform.parent = transform;
-        // Pooled objects stay inactive until GetFromPool hands them out.
-        newElement.active = false;
 
         HUDNumber num = newElement.AddComponent<HUDNumber>();
         num.fontSheet = fontSheet;

@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using UnityEngine;
 using UnityHost;
 
@@ -24,8 +23,7 @@ public static partial class Scenes
 		Host.RegisterScene("_Highscores", BuildHighscores);
 		Host.RegisterScene("_LevelLoading", BuildLevelLoading);
 		Host.RegisterScene("_Load_MainMenu", BuildLoadMainMenu);
-		foreach (string level in levelScenes) {
-			string scene = level;
+		foreach (string scene in levelScenes) {
 			Host.RegisterScene(scene, () => BuildLevel(scene));
 		}
 	}

@@ -34,8 +34,8 @@ namespace UnityEngine
 		double until;
 		object awaited;
 		/// <summary>
-		/// Coroutines waiting for this one; they go on as soon as it ends by itself. A coroutine
-		/// that is stopped or fails leaves them waiting, as in Unity.
+		/// Coroutines waiting for this one; they go on as soon as its routine runs to its end. A
+		/// coroutine that is stopped before that, or fails, leaves them waiting, as in Unity.
 		/// </summary>
 		List<Coroutine> waiters;
 
@@ -83,8 +83,8 @@ namespace UnityEngine
 				Host.Fail(e);
 				return;
 			}
-			if (finished)
-				return;
+			// A routine that runs to its end counts as ended for its waiters, also when it stopped
+			// its own coroutines on the way (a behaviour that removes itself).
 			if (!more)
 			{
 				Stop();
@@ -97,6 +97,8 @@ namespace UnityEngine
 				}
 				return;
 			}
+			if (finished)
+				return;
 			stepFrame = Time.frameCount;
 			Await(routine.Current);
 		}
