@@ -51,7 +51,13 @@ public static partial class Scenes
 		oncoming.count = 6;
 		opposing.cars = new CarSpawnSet[] { oncoming };
 
-		Create("HeavyTraffic", "HeavyTraffic", null).AddComponent<HeavyTraffic>();
+		// One car at a time, so each car the player passes is the front-most one.
+		traffic.numberOfActiveCars = 1;
+
+		// A short, slow wave of eight cars, passed in well under a minute.
+		HeavyTraffic heavyTraffic = Create("HeavyTraffic", "HeavyTraffic", null).AddComponent<HeavyTraffic>();
+		heavyTraffic.cars = 8;
+		heavyTraffic.trafficSpeed = 20f;
 		Create("SpeedLevelControl", "SpeedLevelControl", null).AddComponent<SpeedLevelControl>();
 		Create("Score", "Score", null).AddComponent<Score>();
 		Create("Coins", "Coins", null).AddComponent<CoinCounter>();
@@ -342,10 +348,6 @@ public static partial class Scenes
 		HUD.FloaterElement floater = new HUD.FloaterElement();
 		floater.floater = floaterObject.AddComponent<ScoreFloater>();
 		floater.id = "score_floater";
-		// HUDNumberPool builds its numbers under an inactive object, whose icons then have not
-		// woken and cannot take digits; kept inactive, the floater stays uninitialized and the
-		// HUD skips it instead of failing each score.
-		floaterObject.active = false;
 
 		Lives lives = Create("Lives", null, go.transform).AddComponent<Lives>();
 		lives.element = "HUD_LIVES";

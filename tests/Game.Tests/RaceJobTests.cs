@@ -65,6 +65,55 @@ public class RaceJobTests
 		Click(Master2D.Rectangle(element));
 	}
 
+	/// <summary>
+	/// Whether the typed command `hud` prints this element (e.g. "message speedup") as shown.
+	/// </summary>
+	static bool HudShows(string element)
+	{
+		System.IO.StringWriter output = new System.IO.StringWriter();
+		Program.Execute("hud", output);
+		foreach (string line in output.ToString().Split('\n')) {
+			string[] words = line.Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+			if (words.Length == 4 && words[0] + " " + words[1] == element) {
+				return float.Parse(words[words.Length - 1].TrimEnd(')', '\r'), System.Globalization.CultureInfo.InvariantCulture) > 0f;
+			}
+		}
+		return false;
+	}
+
+	static readonly LanePosition[] lanesByPreference = { LanePosition.right, LanePosition.center, LanePosition.left };
+
+	static bool LaneFree(TrafficManager traffic, LanePosition lane)
+	{
+		return traffic.GetNextCarInLane(car, lane, 70f) == null && traffic.GetPreviousCarInLane(car, lane, 10f) == null;
+	}
+
+	/// <summary>
+	/// Drives as a player does until the condition holds: keeps to the right lane, where the
+	/// stations are, and steers into a free lane when a car is ahead.
+	/// </summary>
+	static bool Drive(Func<bool> until, float seconds)
+	{
+		TrafficManager traffic = Utils.GetComponentWithTag<TrafficManager>();
+		LanePosition target = car.currentLane;
+		bool done = WaitFor(() => {
+			if (until()) {
+				return true;
+			}
+			if (!LaneFree(traffic, target) || (target != LanePosition.right && LaneFree(traffic, LanePosition.right))) {
+				target = Array.Find(lanesByPreference, lane => LaneFree(traffic, lane));
+				if (target == LanePosition.left && !LaneFree(traffic, LanePosition.left)) {
+					target = car.currentLane;
+				}
+			}
+			float offset = RoadLanes.GetLaneCenterForLane(target) - car.laneOffset;
+			Host.SetAxis("Steering", Mathf.Abs(offset) < 0.5f ? 0f : Mathf.Sign(offset));
+			return false;
+		}, seconds);
+		Host.SetAxis("Steering", 0f);
+		return done;
+	}
+
 	[Fact]
 	public void ARaceStartsAfterTheCountdownAndThePlayerChangesLanes()
 	{
@@ -213,6 +262,10 @@ public class RaceJobTests
 		Assert.True(car.distanceTravelled < 1f);
 		// The crew go once their pit stop animation has run.
 		Assert.True(WaitFor(() => UnityEngine.Object.FindObjectOfType(typeof(CrewMember)) == null, 5f));
+		Assert.True(WaitFor(() => game.playing, 2f));
+		Host.RunFor(2f);
+		Assert.True(car.distanceTravelled > 1f);
+		Assert.Empty(Host.Exceptions);
 	}
 
 	[Fact]
@@ -229,5 +282,85 @@ public class RaceJobTests
 		Assert.Equal(Speedometer.MphToMps(game.playerStartSpeed + levels.speedIncrement), car.speedControl.desiredSpeed, 0.01f);
 		Assert.True(car.speedControl.desiredSpeed > start);
 		Assert.False(game.gameover);
+	}
+
+	[Fact]
+	public void OvertakingScoresAlsoForTheFrontMostCar()
+	{
+		StartRace(NewPrefsFile());
+		Score score = Utils.GetComponentWithTag<Score>();
+		TrafficManager traffic = Utils.GetComponentWithTag<TrafficManager>();
+		int before = 0, overtakes = 0;
+		bool frontMost = false;
+		RaceEvents.OvertakeHandler counter = (vehicle, time) => {
+			overtakes++;
+			frontMost |= car.rank == traffic.carsOnRoad.Count - 1;
+		};
+		RaceEvents.onVehicleOvertaken += counter;
+		try {
+			Assert.True(Drive(() => { before = score.score; return overtakes == 0 && car.rank < traffic.carsOnRoad.Count - 1 && traffic.GetNextCar(car).totalProgress - car.totalProgress < 0.05f; }, 60f));
+			Assert.True(Drive(() => overtakes > 0, 5f));
+			Assert.True(frontMost);
+			Assert.True(score.score >= before + score.pointsForOverTake);
+			// The points float up over the road.
+			HUD hud = Utils.GetComponentWithTag<HUD>();
+			Assert.True(WaitFor(() => Array.Exists(hud.floaters[0].floater.GetComponentsInChildren<HUDNumber>(), n => n.number == score.pointsForOverTake && n.alpha > 0f), 1f));
+		}
+		finally {
+			RaceEvents.onVehicleOvertaken -= counter;
+		}
+		Assert.Empty(Host.Exceptions);
+	}
+
+	[Fact]
+	public void AHeavyTrafficWaveComesAndClears()
+	{
+		StartRace(NewPrefsFile());
+		HeavyTraffic heavyTraffic = Utils.GetComponentWithTag<HeavyTraffic>();
+		Score score = Utils.GetComponentWithTag<Score>();
+		Assert.True(Drive(() => heavyTraffic.heavyTrafficActive, 60f));
+		Assert.True(car.distanceTravelled >= heavyTraffic.meterInterval);
+		Assert.True(Drive(() => HudShows("message heavytraffic"), 20f));
+		int before = score.score;
+		Assert.True(Drive(() => !heavyTraffic.heavyTrafficActive, 60f));
+		Assert.False(game.gameover);
+		Assert.True(Drive(() => score.score >= before + score.pointsForClearingTraffic && HudShows("message heavytraffic_cleared"), 2f));
+		Assert.Empty(Host.Exceptions);
+	}
+
+	[Fact]
+	public void AnAchievementUnlocksPaysOnceAndShowsInTheCupsView()
+	{
+		StartRace(NewPrefsFile());
+		Achievement fuel = Array.Find(GameObject.FindWithTag("Achievements").GetComponents<Achievement>(), a => a.type == Achievement.Type.fuel);
+		Assert.False(fuel.unlocked);
+		// The first refuel unlocks the fuel achievement and pays its reward.
+		Assert.True(Drive(() => fuel.unlocked, 40f));
+		Assert.Equal(fuel.reward, Profile.activeProfile.GetCoins());
+		Assert.True(Profile.activeProfile.HasAchievement(fuel.id));
+		float refuelled = car.distanceTravelled;
+		Assert.True(Drive(() => car.distanceTravelled > refuelled + 600f, 30f));
+		Assert.Equal(fuel.reward, Profile.activeProfile.GetCoins());
+
+		CrashOut();
+		Click("View achievements");
+		Assert.True(WaitFor(() => Shows("Achievements") && Shows("+" + fuel.reward), 4f));
+		Assert.True(WaitFor(() => Host.DrawList.Exists(e => e.texture == "cup_new"), 4f));
+		Assert.Single(Host.DrawList.FindAll(e => e.texture == "cup_unlocked"));
+		Click("Back");
+		Assert.True(WaitFor(() => Shows("Play again"), 2f));
+	}
+
+	/// <summary>
+	/// Ends the race by three hits on the road's edge and waits for the game over screen.
+	/// </summary>
+	static void CrashOut()
+	{
+		HitTheEdge();
+		Host.RunFor(3.5f);
+		HitTheEdge();
+		Host.RunFor(3.5f);
+		HitTheEdge();
+		Assert.True(WaitFor(() => Button("Play again") != null, 6f));
 	}
 }
