@@ -65,7 +65,7 @@ public class CardSharer : FriendSelector {
 		}
 		
 		string feedback = shared ? "gift_success" : "gift_error";
-		yield return popup.Enable(popup.title, translator.Translate(feedback), Popup.Mode.SINGLE_BUTTON);
+		yield return popup.Enable(translator.Translate("gift_title"), translator.Translate(feedback), Popup.Mode.SINGLE_BUTTON);
 		
 		// Share mode is left only on success, so after an error the player stays on the friend
 		// list and can retry.

@@ -95,7 +95,7 @@ public sealed class ChallengeScreen : FriendSelector {
 		yield return req.Start();
 		
 		if(string.IsNullOrEmpty(req.result)) {
-			yield return popup.Enable(popup.title, translator.Translate("challenge_error"), Popup.Mode.SINGLE_BUTTON);
+			yield return popup.Enable(translator.Translate("challenge_title"), translator.Translate("challenge_error"), Popup.Mode.SINGLE_BUTTON);
 		}
 		else {
 			Hashtable post = FacebookConfig.GetChallengePost(translator, Facebook.user, p, score.score, levelId,vehicleId, req.result);
@@ -104,7 +104,7 @@ public sealed class ChallengeScreen : FriendSelector {
 			yield return Facebook.GraphRequest(path, "POST", post);
 			Debug.Log(string.Format("Challenge post result: {0}", JSON.JsonEncode(Facebook.graphResult)));
 			
-			yield return popup.Enable(popup.title, translator.Translate("challenge_success"), Popup.Mode.SINGLE_BUTTON);
+			yield return popup.Enable(translator.Translate("challenge_title"), translator.Translate("challenge_success"), Popup.Mode.SINGLE_BUTTON);
 			
 			// Coins are added after the player closes the success popup, then the screen returns
 			// to the game-over overlay.

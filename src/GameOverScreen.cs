@@ -495,7 +495,7 @@ public class GameOverScreen : GuiScreen {
 				feedback			= translator.Translate(challenged ? "challenge_error" : "post_error");
 			}
 
-			yield return popup.Enable( popup.title, feedback, Popup.Mode.SINGLE_BUTTON);
+			yield return popup.Enable( translator.Translate("post_title"), feedback, Popup.Mode.SINGLE_BUTTON);
 		}
 		posting = false;
 	}

@@ -60,7 +60,10 @@ public static partial class Scenes
 		heavyTraffic.trafficSpeed = 20f;
 		Create("SpeedLevelControl", "SpeedLevelControl", null).AddComponent<SpeedLevelControl>();
 		Create("Score", "Score", null).AddComponent<Score>();
-		Create("Coins", "Coins", null).AddComponent<CoinCounter>();
+		// Fifty coins every 100 m, so one race pays for an upgrade.
+		CoinCounter coins = Create("Coins", "Coins", null).AddComponent<CoinCounter>();
+		coins.interval = 100f;
+		coins.intervalCoins = 50;
 
 		AddCameraSystem();
 		AddHud();

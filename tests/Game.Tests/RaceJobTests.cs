@@ -242,7 +242,7 @@ public class RaceJobTests
 	public void GameOverShowsScoreAndCoinsPaysThemUnlocksTheNextLevelAndPlayAgainRunsThePitStop()
 	{
 		StartRace(NewPrefsFile(), 2);
-		// Driven dry in the centre lane: about 1000 m, one coin a kilometre.
+		// Driven dry in the centre lane: about 1000 m, fifty coins every 100 m.
 		Assert.True(WaitFor(() => game.gameover, 60f));
 		Assert.True(WaitFor(() => Shows("Play again"), 6f));
 		Score score = Utils.GetComponentWithTag<Score>();
@@ -250,7 +250,7 @@ public class RaceJobTests
 		Assert.True(Shows(score.score.ToString(Globals.numberFormat)));
 		Assert.True(Shows("Challenge a friend") && Shows("+0"));
 		int coins = Utils.GetComponentWithTag<CoinCounter>("Coins").coinsEarned;
-		Assert.Equal(1, coins);
+		Assert.True(coins >= 400);
 		Assert.Equal(coins, Profile.activeProfile.GetCoins());
 		Assert.True(Profile.activeProfile.HasLevel(3));
 
