@@ -96,7 +96,7 @@ public class GoogleAnalytics {
         requestParams.Add("utmhid", hid.ToString());    // Fixed key
         requestParams.Add("utmr", "-");                 // URL of the referring site
         requestParams.Add("utmp", page);                // Page / Domain
-        requestParams.Add("utmac", accountid);              // Account string
+        requestParams.Add("utmac", WWW.EscapeURL(accountid)); // Account string
         requestParams.Add("utmcc", "__utma" + equals + utma + "__utmz" + equals + utmz);             // Cookie
 
         // Specific for event logging

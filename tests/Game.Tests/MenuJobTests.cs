@@ -306,8 +306,17 @@ public class MenuJobTests
 	public void OpeningTheStoreSendsItsAnalyticsEvent()
 	{
 		BootToMenu(NewPrefsFile());
-		Click("Store");
-		Assert.True(WaitFor(() => Host.LogLines.Exists(l => l.StartsWith("[Google URL]http://www.google-analytics.com/__utm.gif?")
-			&& l.Contains("utme=5(GeneralEvent*Open Store*Store openend)(0)")), 3f));
+		// The server stand-in prints each hit it gets.
+		TextWriter console = Console.Out;
+		StringWriter printed = new StringWriter();
+		Console.SetOut(TextWriter.Synchronized(printed));
+		try {
+			Click("Store");
+			Assert.True(WaitFor(() => printed.ToString().Contains(
+				"[analytics] category: GeneralEvent, action: Open Store, label: Store openend, value: 0"), 3f));
+		}
+		finally {
+			Console.SetOut(console);
+		}
 	}
 }
