@@ -512,7 +512,8 @@ public class GameOverScreen : GuiScreen {
 		if ( !Facebook.IsLoggedIn() )
 			yield return Facebook.Login();
 		if ( Facebook.IsLoggedIn() ) {
-			overlay.Disable();
+			// Only this screen fades out: disabling its overlay would let the game restart the race.
+			Disable();
 			challengeScreen.Enable();
 		}
 		

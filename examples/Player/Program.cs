@@ -55,8 +55,8 @@ public static class Program
 	}
 
 	/// <summary>
-	/// The engine's settings as the web player has them, the page stand-in, and the scenes in
-	/// build order.
+	/// The engine's settings as the web player has them, the page stand-in, the Facebook plugin's
+	/// session file and the scenes in build order.
 	/// </summary>
 	public static void Setup(string url, string prefsFile)
 	{
@@ -65,6 +65,8 @@ public static class Program
 		Host.PrefsFile = prefsFile;
 		Host.HostMap = new Dictionary<string, string> { { analyticsHost, new Uri(url).Authority } };
 		Host.PageHandler = WebPage.Eval;
+		// The plugin's session is kept beside the prefs, as the SDK keeps its token across launches.
+		FacebookAndroid.sessionFile = prefsFile + ".facebook";
 		Scenes.Register();
 	}
 

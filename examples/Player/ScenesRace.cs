@@ -58,6 +58,13 @@ public static partial class Scenes
 		HeavyTraffic heavyTraffic = Create("HeavyTraffic", "HeavyTraffic", null).AddComponent<HeavyTraffic>();
 		heavyTraffic.cars = 8;
 		heavyTraffic.trafficSpeed = 20f;
+		// The Desert starts its traffic beyond the spawn distance and sends a wave every 200 m whose
+		// first car comes in 25 m short of a car that far ahead, which then leaves the road.
+		if (scene == levelScenes[1]) {
+			traffic.BeginSpawnDistance = 250f;
+			heavyTraffic.meterInterval = 200f;
+			heavyTraffic.distanceToOtherCars = -30f;
+		}
 		Create("SpeedLevelControl", "SpeedLevelControl", null).AddComponent<SpeedLevelControl>();
 		Create("Score", "Score", null).AddComponent<Score>();
 		// Fifty coins every 100 m, so one race pays for an upgrade.
@@ -499,6 +506,9 @@ public static partial class Scenes
 
 		GameObject challenge = Create("ChallengeOverlay");
 		ChallengeScreen challengeScreen = challenge.AddComponent<ChallengeScreen>();
+		// Unchecked until first shown, so its Start loads the friends after the login that the
+		// game over screen's challenge button asks for.
+		challengeScreen.enabled = false;
 		challengeScreen.guiDepth = 5;
 		challengeScreen.gameoverScreen = screen;
 		challengeScreen.searchIcon = Placeholder("search_icon");

@@ -1,7 +1,8 @@
-// Stands in for the Android Facebook plugin: a session for the user of stubs/facebook.json, FQL
-// through the REST call "fql.query" and wall posts through the graph. Every answer comes as a
-// FacebookAndroidManager event on a later frame.
+// Stands in for the Android Facebook plugin: a session for the user of stubs/facebook.json, kept
+// across launches like the SDK's token, FQL through the REST call "fql.query" and wall posts
+// through the graph. Every answer comes as a FacebookAndroidManager event on a later frame.
 using System.Collections.Generic;
+using System.IO;
 using UnityEngine;
 
 public static class FacebookAndroid
@@ -11,8 +12,30 @@ public static class FacebookAndroid
 	/// </summary>
 	public static bool refuseLogin;
 
+	/// <summary>
+	/// Setting: the file that keeps the session (the app's token) across launches; null keeps it in
+	/// memory only.
+	/// </summary>
+	public static string sessionFile;
+
 	static string appId;
-	static bool session;
+	static bool memorySession;
+
+	/// <summary>
+	/// Read from and written to the session file when there is one.
+	/// </summary>
+	static bool session
+	{
+		get { return sessionFile == null ? memorySession : File.Exists(sessionFile) && File.ReadAllText(sessionFile) == appId; }
+		set
+		{
+			memorySession = value;
+			if(sessionFile != null && value)
+				File.WriteAllText(sessionFile, appId);
+			else if(sessionFile != null)
+				File.Delete(sessionFile);
+		}
+	}
 
 	public static bool init(string appId)
 	{

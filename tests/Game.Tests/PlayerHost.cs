@@ -35,6 +35,18 @@ static class PlayerHost
 	/// </summary>
 	public static void BootToMenu(string prefsFile)
 	{
+		Boot(prefsFile, string.Empty);
+		if (!WaitFor(() => Application.loadedLevelName == "_MainMenu" && Button("Play") != null, 10f)) {
+			throw new Exception("the main menu did not come up");
+		}
+	}
+
+	/// <summary>
+	/// Boots with that prefs file (and the Facebook session kept beside it) and the page
+	/// parameters, e.g. "challenge=..".
+	/// </summary>
+	public static void Boot(string prefsFile, string parameters)
+	{
 		string page = Url;
 		Host.Reset();
 		Assembly plugins = typeof(WebPage).Assembly, game = typeof(Profile).Assembly;
@@ -43,10 +55,7 @@ static class PlayerHost
 		ResetStatics(plugins);
 		ResetStatics(game);
 		Program.Setup(page, prefsFile);
-		Program.Start(string.Empty);
-		if (!WaitFor(() => Application.loadedLevelName == "_MainMenu" && Button("Play") != null, 10f)) {
-			throw new Exception("the main menu did not come up");
-		}
+		Program.Start(parameters);
 	}
 
 	static void InitializeTypes(Assembly assembly)

@@ -329,6 +329,31 @@ public class RaceJobTests
 	}
 
 	[Fact]
+	public void AHeavyTrafficWaveTakesOffTheRoadACarAheadOfItsFirstCar()
+	{
+		// On the Desert the first car starts 250 m on and the waves' first cars come in short of it.
+		StartRace(NewPrefsFile(), 1);
+		HeavyTraffic heavyTraffic = Utils.GetComponentWithTag<HeavyTraffic>();
+		TrafficManager traffic = Utils.GetComponentWithTag<TrafficManager>();
+		CarRoadNavigation ahead = null;
+		float distance = 0f;
+		Assert.True(Drive(() => {
+			if (heavyTraffic.heavyTrafficActive) {
+				return true;
+			}
+			ahead = traffic.carsOnRoad[traffic.carsOnRoad.Count - 1];
+			distance = Vector3.Distance(ahead.position, car.position);
+			return false;
+		}, 20f));
+		// The car furthest ahead, beyond where the wave's first car came in, has left the road.
+		Assert.True(distance > traffic.spawnDistanceFromPlayer);
+		Assert.Contains(ahead, traffic.carsInPool);
+		Assert.True(Drive(() => HudShows("message heavytraffic"), 30f));
+		Assert.False(game.gameover);
+		Assert.Empty(Host.Exceptions);
+	}
+
+	[Fact]
 	public void AnAchievementUnlocksPaysOnceAndShowsInTheCupsView()
 	{
 		StartRace(NewPrefsFile());
@@ -349,6 +374,76 @@ public class RaceJobTests
 		Assert.Single(Host.DrawList.FindAll(e => e.texture == "cup_unlocked"));
 		Click("Back");
 		Assert.True(WaitFor(() => Shows("Play again"), 2f));
+	}
+
+	[Fact]
+	public void PostScoreSavesOnTheServerAndPostsToTheFeed()
+	{
+		StartRace(NewPrefsFile());
+		CrashOut();
+		int points = Utils.GetComponentWithTag<Score>().score;
+		Click("Post score");
+		Assert.True(WaitFor(() => Shows("Your score has been posted!"), 5f));
+		Assert.Contains(Host.LogLines, l => l.Contains("[Facebook] Post on the wall of 100001") && l.Contains(points.ToString(Globals.numberFormat) + " points"));
+		Click("Close");
+		Assert.True(WaitFor(() => Button("Play again") != null && !Shows("Post score"), 2f));
+
+		// The score stands on the server's board of that level and vehicle.
+		HighscoreRequest board = new HighscoreRequest(LevelSelection.selectedLevel.id, VehicleSelection.selectedVehicle.id, -1, 100);
+		board.Start();
+		Assert.True(WaitFor(() => board.finished, 3f));
+		Assert.Contains(board.result, e => e.player.id == "100001" && e.score == points);
+		Assert.Empty(Host.Exceptions);
+	}
+
+	[Fact]
+	public void ChallengeAFriendFromTheGameOverScreen()
+	{
+		StartRace(NewPrefsFile());
+		CrashOut();
+		Click("Challenge a friend");
+		// The first page of friends, drawn by first name in the order of their names, once the game
+		// over screen has faded out.
+		Assert.True(WaitFor(() => Shows("Bea") && Shows("Jade") && !Shows("Kurt") && !Shows("Play again"), 5f));
+		// Signed in, the Facebook user's own profile counts.
+		int coins = Profile.activeProfile.GetCoins();
+		Click("Bea");
+		Click("Challenge");
+		Assert.True(WaitFor(() => Shows("Your challenge has been sent!"), 5f));
+		Assert.Contains(Host.LogLines, l => l.Contains("[Facebook] Post on the wall of 100002") && l.Contains("?challenge="));
+		Click("Close");
+		Assert.True(WaitFor(() => Button("Play again") != null && Shows("+3"), 3f));
+		// The race behind waits for the game over screen.
+		Assert.True(game.gameover);
+		Assert.Equal(coins + ChallengeScreen.COINS_PER_CHALLENGE, Profile.activeProfile.GetCoins());
+		Assert.Empty(Host.Exceptions);
+	}
+
+	[Fact]
+	public void AChallengeParameterLoadsThatChallengeAndItsResultPostsToTheChallengersWall()
+	{
+		string prefs = NewPrefsFile();
+		BootToMenu(prefs);
+		Click("Log in");
+		Assert.True(WaitFor(() => Shows("Log out"), 5f));
+		// Bea challenges the user to beat her score on the City with the truck.
+		SetChallengeRequest challenge = new SetChallengeRequest("100002", "100001", 100000, 0, 0);
+		challenge.Start();
+		Assert.True(WaitFor(() => challenge.finished && challenge.result != null, 3f));
+
+		// Her post's link starts the game with the challenge; the session kept since the login
+		// signs the user in.
+		Boot(prefs, "challenge=" + challenge.result);
+		Assert.True(WaitFor(() => Application.loadedLevelName == Scenes.levelScenes[0] && game != null && game.playing, 15f));
+		Assert.Equal(100000, ChallengeManager.activeChallenge.score);
+		HitTheEdge();
+		Host.RunFor(3.5f);
+		HitTheEdge();
+		Host.RunFor(3.5f);
+		HitTheEdge();
+		Assert.True(WaitFor(() => Shows("Your challenge result has been posted!") && Shows("Challenge lost"), 8f));
+		Assert.Contains(Host.LogLines, l => l.Contains("[Facebook] Post on the wall of 100002") && l.Contains("could not beat the " + 100000.ToString(Globals.numberFormat) + " points of Bea Allard"));
+		Assert.Empty(Host.Exceptions);
 	}
 
 	/// <summary>
