@@ -265,6 +265,12 @@ public static partial class Scenes
 		Camera camera = main.AddComponent<Camera>();
 		main.AddComponent<AudioListener>();
 		main.AddComponent<MotionBlur>();
+		main.AddComponent<GlowEffect>();
+		main.AddComponent<ColorCorrectionEffect>();
+		QualityDependentPostProcessing postProcessing = main.AddComponent<QualityDependentPostProcessing>();
+		QualityDependentPostProcessing.OverrideRenderSettings low = new QualityDependentPostProcessing.OverrideRenderSettings();
+		low.quality = QualityPreset.Low;
+		postProcessing.overrideSettings = new QualityDependentPostProcessing.OverrideRenderSettings[] { low };
 
 		CameraFollowCar follow = system.AddComponent<CameraFollowCar>();
 		follow.overrideSettings = new CameraFollowCar.CameraSetting[0];
@@ -283,6 +289,11 @@ public static partial class Scenes
 	static void AddHud()
 	{
 		GameObject go = Create("HUD", "HUD", null);
+		// The HUD camera, whose layer places the HUD's quads every frame.
+		GameObject hudCamera = Create("HUD Camera", null, null);
+		HUDIconLayer layer = hudCamera.AddComponent<HUDIconLayer>();
+		layer.HUDCamera = hudCamera.AddComponent<Camera>();
+		layer.HUDTransform = hudCamera.transform;
 		Texture2D atlas = Placeholder(hudAtlas);
 		Texture2D digits = Placeholder("hud_digits");
 
