@@ -1,10 +1,9 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Reflection;
-using System.Runtime.CompilerServices;
 using UnityHost;
 using Xunit;
+using static PlayerHost;
 
 /// <summary>
 /// Facebook sign-in through the game's Facebook class and the plugin stand-in; the profile comes
@@ -12,41 +11,9 @@ using Xunit;
 /// </summary>
 public class FacebookTests
 {
-	static readonly GameServer server = GameServer.Start(0);
-
 	public FacebookTests()
 	{
-		ResetOnServer();
-		FacebookAndroid.refuseLogin = false;
-		Facebook.Logout();
-		Facebook.RemoveLoginMenu();
-	}
-
-	/// <summary>
-	/// A fresh engine whose page lies on the server stand-in, with the tree's data also when the
-	/// tests are built outside it.
-	/// </summary>
-	internal static void ResetOnServer()
-	{
-		string root = Root();
-		FacebookServer.dataFile = server.facebookFile = Path.Combine(root, "stubs", "facebook.json");
-		server.webRoot = Path.Combine(root, "web");
-		Host.Reset();
-		Host.AbsoluteURL = server.pageUrl;
-		// Support keeps the folder of the first page it saw.
-		typeof(Support).GetField("webRoot", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, string.Empty);
-	}
-
-	static string Root([CallerFilePath] string source = "")
-	{
-		return Path.GetFullPath(Path.Combine(Path.GetDirectoryName(source), "..", ".."));
-	}
-
-	internal static void StepUntil(Func<bool> done)
-	{
-		for(int i = 0; i < 300 && !done(); i++)
-			Host.Step();
-		Assert.True(done());
+		NewProcess(NewPrefsFile());
 	}
 
 	static void LogIn()

@@ -11,15 +11,13 @@ public class PageTests
 
 	public PageTests()
 	{
-		FacebookTests.ResetOnServer();
-		Host.PageHandler = WebPage.Eval;
-		WebPage.fbsOff = false;
+		PlayerHost.NewProcess(PlayerHost.NewPrefsFile());
 	}
 
 	static T Run<T>(JSRequest<T> request)
 	{
 		request.Start();
-		FacebookTests.StepUntil(() => request.finished);
+		PlayerHost.StepUntil(() => request.finished);
 		return request.result;
 	}
 

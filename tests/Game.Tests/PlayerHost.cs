@@ -14,15 +14,22 @@ using UnityHost;
 /// </summary>
 static class PlayerHost
 {
-	static string url;
+	static GameServer server;
+
+	/// <summary>
+	/// The server stand-in, started once per test process; every test's page lies on it.
+	/// </summary>
+	public static GameServer Server {
+		get {
+			if (server == null) {
+				server = GameServer.Start(0);
+			}
+			return server;
+		}
+	}
 
 	public static string Url {
-		get {
-			if (url == null) {
-				url = Program.StartServer(0);
-			}
-			return url;
-		}
+		get { return Server.pageUrl; }
 	}
 
 	public static string NewPrefsFile()
@@ -47,6 +54,15 @@ static class PlayerHost
 	/// </summary>
 	public static void Boot(string prefsFile, string parameters)
 	{
+		NewProcess(prefsFile);
+		Program.Start(parameters);
+	}
+
+	/// <summary>
+	/// A fresh engine and fresh static state, with the player's settings, before any scene loads.
+	/// </summary>
+	public static void NewProcess(string prefsFile)
+	{
 		string page = Url;
 		Host.Reset();
 		Assembly plugins = typeof(WebPage).Assembly, game = typeof(Profile).Assembly;
@@ -55,7 +71,6 @@ static class PlayerHost
 		ResetStatics(plugins);
 		ResetStatics(game);
 		Program.Setup(page, prefsFile);
-		Program.Start(parameters);
 	}
 
 	static void InitializeTypes(Assembly assembly)
@@ -117,6 +132,14 @@ static class PlayerHost
 			Host.Step(1);
 		}
 		return condition();
+	}
+
+	/// <summary>
+	/// Runs frames until the condition holds; fails after ten seconds.
+	/// </summary>
+	public static void StepUntil(Func<bool> done)
+	{
+		Xunit.Assert.True(WaitFor(done, 10f));
 	}
 
 	/// <summary>

@@ -2,44 +2,19 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Reflection;
-using System.Runtime.CompilerServices;
 using UnityEngine;
 using UnityHost;
 using Xunit;
+using static PlayerHost;
 
 /// <summary>
-/// The game's own requests against the server stand-in, started once for all these tests.
+/// The game's own requests against the server stand-in.
 /// </summary>
 public class ServerTests
 {
-	static readonly GameServer server = StartServer();
-
-	static GameServer StartServer([CallerFilePath] string source = "")
-	{
-		GameServer started = GameServer.Start(0);
-		// The tree's data, also when the tests are built outside it.
-		string root = Path.GetFullPath(Path.Combine(Path.GetDirectoryName(source), "..", ".."));
-		started.webRoot = Path.Combine(root, "web");
-		started.facebookFile = Path.Combine(root, "stubs", "facebook.json");
-		started.cardsFile = Path.Combine(root, "stubs", "Server", "cards.json");
-		return started;
-	}
-
 	public ServerTests()
 	{
-		Host.Reset();
-		Host.Platform = RuntimePlatform.WindowsWebPlayer;
-		Host.AbsoluteURL = server.pageUrl;
-		// Support keeps the folder of the first page it saw; another test's player may have set it.
-		typeof(Support).GetField("webRoot", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, string.Empty);
-	}
-
-	static void StepUntil(Func<bool> done)
-	{
-		for (int i = 0; i < 100 && !done(); i++)
-			Host.Step();
-		Assert.True(done());
+		NewProcess(NewPrefsFile());
 	}
 
 	static T Run<T>(Request<T> request)
@@ -75,13 +50,13 @@ public class ServerTests
 	[Fact]
 	public void SavedScoresAreRankedFilteredAndPaged()
 	{
-		Assert.True(Run(new SaveRequest(500, 3, 1, new int[] { 0, 2 }, "100002")));
-		Assert.True(Run(new SaveRequest(900, 3, 1, new int[0], "100003")));
-		Assert.True(Run(new SaveRequest(700, 3, 1, new int[0], "100004")));
-		Assert.True(Run(new SaveRequest(990, 3, 0, new int[0], "100005")));
-		Assert.True(Run(new SaveRequest(999, 2, 1, new int[0], "100005")));
+		Assert.True(Run(new SaveRequest(500, 2, 1, new int[] { 0, 2 }, "100002")));
+		Assert.True(Run(new SaveRequest(900, 2, 1, new int[0], "100003")));
+		Assert.True(Run(new SaveRequest(700, 2, 1, new int[0], "100004")));
+		Assert.True(Run(new SaveRequest(990, 2, 0, new int[0], "100005")));
+		Assert.True(Run(new SaveRequest(999, 1, 1, new int[0], "100005")));
 
-		HighscoreRequest first = new HighscoreRequest(3, 1, -1, 2);
+		HighscoreRequest first = new HighscoreRequest(2, 1, -1, 2);
 		List<ScoreEntry> page = Run(first);
 		Assert.Equal(new[] { "Carl Brandt", "Dana Cole" }, page.Select(e => e.player.name));
 		Assert.Equal(new[] { 1, 2 }, page.Select(e => e.rank));
@@ -89,7 +64,7 @@ public class ServerTests
 		Assert.True(first.hasNext);
 		Assert.False(first.hasPrev);
 
-		HighscoreRequest second = new HighscoreRequest(3, 1, -1, 2, 2);
+		HighscoreRequest second = new HighscoreRequest(2, 1, -1, 2, 2);
 		ScoreEntry last = Assert.Single(Run(second));
 		Assert.Equal(3, last.rank);
 		Assert.Equal("100002", last.player.id);
@@ -144,7 +119,7 @@ public class ServerTests
 	[Fact]
 	public void SignaturesWithAnotherKeyAreRefusedBothWays()
 	{
-		server.hashKey = "ANOTHER_KEY";
+		Server.hashKey = "ANOTHER_KEY";
 		try
 		{
 			GetCardRequest cards = new GetCardRequest(0, 4);
@@ -156,7 +131,7 @@ public class ServerTests
 		}
 		finally
 		{
-			server.hashKey = Support.hashKey;
+			Server.hashKey = Support.hashKey;
 		}
 	}
 
