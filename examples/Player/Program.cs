@@ -226,5 +226,10 @@ public static class Program
 		foreach (HUD.MessageElement m in hud.messages) {
 			output.WriteLine(string.Format(CultureInfo.InvariantCulture, "message {0} (alpha {1:0.##})", m.id, m.message.alpha));
 		}
+		// HUD buttons are quads, not GUI controls: their rects are what `click X Y` takes.
+		foreach (HUDIconButton button in hud.buttons) {
+			Rect r = Master2D.Rectangle(button.element2D);
+			output.WriteLine(string.Format(CultureInfo.InvariantCulture, "button  {0} ({1:0},{2:0},{3:0},{4:0})", button.name, r.x, r.y, r.width, r.height));
+		}
 	}
 }
