@@ -58,34 +58,18 @@ public class GUIStyles : MonoBehaviour {
 	/// </summary>
 	private static List<GUIStyleDefinition> Load() {
 		List<GUIStyleDefinition> loaded = new List<GUIStyleDefinition>();
-		TextAsset file = Resources.Load(stylesFile) as TextAsset;
-		if (file == null) {
-			Debug.LogError("GUIStyles: Resources/" + stylesFile + " is missing");
-			return loaded;
-		}
-		string[] lines = file.text.Split('\n');
-		for (int i = 0; i < lines.Length; i++) {
-			string line = lines[i].Trim();
-			if (line.Length == 0 || line.StartsWith("#")) {
-				continue;
+		Utils.ReadDataLines(stylesFile, "GUIStyles", fields => {
+			if (fields.Length != 4) {
+				throw new FormatException("expected name, alignment, font size and colour");
 			}
-			string[] fields = line.Split(new char[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries);
-			try {
-				if (fields.Length != 4) {
-					throw new FormatException("expected name, alignment, font size and colour");
-				}
-				GUIStyleDefinition definition = new GUIStyleDefinition();
-				definition.name = fields[0];
-				definition.GUIstyle = new GUIStyle();
-				definition.GUIstyle.alignment = (TextAnchor)Enum.Parse(typeof(TextAnchor), fields[1]);
-				definition.GUIstyle.fontSize = int.Parse(fields[2], CultureInfo.InvariantCulture);
-				definition.GUIstyle.normal.textColor = Colour(fields[3]);
-				loaded.Add(definition);
-			}
-			catch (Exception e) {
-				Debug.LogError(string.Format("GUIStyles: {0} line {1}: {2}", stylesFile, i + 1, e.Message));
-			}
-		}
+			GUIStyleDefinition definition = new GUIStyleDefinition();
+			definition.name = fields[0];
+			definition.GUIstyle = new GUIStyle();
+			definition.GUIstyle.alignment = (TextAnchor)Enum.Parse(typeof(TextAnchor), fields[1]);
+			definition.GUIstyle.fontSize = int.Parse(fields[2], CultureInfo.InvariantCulture);
+			definition.GUIstyle.normal.textColor = Colour(fields[3]);
+			loaded.Add(definition);
+		});
 		return loaded;
 	}
 

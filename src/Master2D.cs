@@ -150,28 +150,12 @@ public static class Master2D {
 	/// </summary>
 	private static Dictionary<string, Element2D> Load() {
 		Dictionary<string, Element2D> loaded = new Dictionary<string, Element2D>();
-		TextAsset file = Resources.Load(layoutFile) as TextAsset;
-		if (file == null) {
-			Debug.LogError("Master2D: Resources/" + layoutFile + " is missing");
-			return loaded;
-		}
-		string[] lines = file.text.Split('\n');
-		for (int i = 0; i < lines.Length; i++) {
-			string line = lines[i].Trim();
-			if (line.Length == 0 || line.StartsWith("#")) {
-				continue;
+		Utils.ReadDataLines(layoutFile, "Master2D", fields => {
+			if (loaded.ContainsKey(fields[0])) {
+				throw new FormatException("the name is used twice");
 			}
-			string[] fields = line.Split(new char[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries);
-			try {
-				if (loaded.ContainsKey(fields[0])) {
-					throw new FormatException("the name is used twice");
-				}
-				loaded.Add(fields[0], Parse(fields));
-			}
-			catch (Exception e) {
-				Debug.LogError(string.Format("Master2D: {0} line {1}: {2}", layoutFile, i + 1, e.Message));
-			}
-		}
+			loaded.Add(fields[0], Parse(fields));
+		});
 		return loaded;
 	}
 

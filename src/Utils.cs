@@ -3,7 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 
 /// <summary>
-/// Shared helpers: tagged lookups, scene loading, random picks, layers, digits and rects.
+/// Shared helpers: tagged lookups, scene loading, random picks, layers, digits, rects and data files.
 /// </summary>
 public static class Utils {
 	public enum DrainDirection { left }
@@ -217,6 +217,32 @@ public static class Utils {
 			Rect r = element.rect;
 			r.x += shift;
 			element.rect = r;
+		}
+	}
+
+	/// <summary>
+	/// Reads the text file Resources/resource: one record a line, fields separated by spaces or
+	/// tabs; blank lines and lines starting with # are skipped. Each record goes to parse; a
+	/// missing file, or a line that parse throws on, is reported under the reader's name and left out.
+	/// </summary>
+	public static void ReadDataLines(string resource, string reader, System.Action<string[]> parse) {
+		TextAsset file = Resources.Load(resource) as TextAsset;
+		if (file == null) {
+			Debug.LogError(reader + ": Resources/" + resource + " is missing");
+			return;
+		}
+		string[] lines = file.text.Split('\n');
+		for (int i = 0; i < lines.Length; i++) {
+			string line = lines[i].Trim();
+			if (line.Length == 0 || line.StartsWith("#")) {
+				continue;
+			}
+			try {
+				parse(line.Split(new char[] { ' ', '\t' }, System.StringSplitOptions.RemoveEmptyEntries));
+			}
+			catch (System.Exception e) {
+				Debug.LogError(string.Format("{0}: {1} line {2}: {3}", reader, resource, i + 1, e.Message));
+			}
 		}
 	}
 }
