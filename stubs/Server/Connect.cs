@@ -191,7 +191,7 @@ public partial class GameServer
 			JsonObject row = new JsonObject { ["rank"] = ++rank, ["score"] = s.score };
 			JsonObject user;
 			if (users.TryGetValue(s.uid, out user))
-				row["user"] = user;
+				row["user"] = user.DeepClone();
 			rows.Add(row);
 		}
 		return new JsonObject { ["highscores"] = new JsonObject { ["scores"] = rows } }.ToJsonString();

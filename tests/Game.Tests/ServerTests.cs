@@ -53,20 +53,21 @@ public class ServerTests
 		Assert.True(Run(new SaveRequest(500, 2, 1, new int[] { 0, 2 }, "100002")));
 		Assert.True(Run(new SaveRequest(900, 2, 1, new int[0], "100003")));
 		Assert.True(Run(new SaveRequest(700, 2, 1, new int[0], "100004")));
+		Assert.True(Run(new SaveRequest(800, 2, 1, new int[0], "100003")));
 		Assert.True(Run(new SaveRequest(990, 2, 0, new int[0], "100005")));
 		Assert.True(Run(new SaveRequest(999, 1, 1, new int[0], "100005")));
 
-		HighscoreRequest first = new HighscoreRequest(2, 1, -1, 2);
+		HighscoreRequest first = new HighscoreRequest(2, 1, -1, 3);
 		List<ScoreEntry> page = Run(first);
-		Assert.Equal(new[] { "Carl Brandt", "Dana Cole" }, page.Select(e => e.player.name));
-		Assert.Equal(new[] { 1, 2 }, page.Select(e => e.rank));
-		Assert.Equal(new[] { 900, 700 }, page.Select(e => e.score));
+		Assert.Equal(new[] { "Carl Brandt", "Carl Brandt", "Dana Cole" }, page.Select(e => e.player.name));
+		Assert.Equal(new[] { 1, 2, 3 }, page.Select(e => e.rank));
+		Assert.Equal(new[] { 900, 800, 700 }, page.Select(e => e.score));
 		Assert.True(first.hasNext);
 		Assert.False(first.hasPrev);
 
-		HighscoreRequest second = new HighscoreRequest(2, 1, -1, 2, 2);
+		HighscoreRequest second = new HighscoreRequest(2, 1, -1, 3, 3);
 		ScoreEntry last = Assert.Single(Run(second));
-		Assert.Equal(3, last.rank);
+		Assert.Equal(4, last.rank);
 		Assert.Equal("100002", last.player.id);
 		Assert.False(second.hasNext);
 		Assert.True(second.hasPrev);
