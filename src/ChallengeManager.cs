@@ -29,6 +29,7 @@ public class ChallengeManager : MonoBehaviour
 	{
 		yield return Support.WaitForParameters();
 
+		CollectableSelector.SetGiftHash(Support.GetParameter("gift"));
 		string challenge = Support.GetParameter("challenge");
 		// A challenge is looked up per user, so a silent login must finish before the request can
 		// be built.

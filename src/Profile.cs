@@ -116,10 +116,10 @@ public abstract class Profile {
 	}
 
 	public void RedeemCollectables(IEnumerable<int> ids) {
-		// Never sets dirty, so redeemed collectables are saved only by some later change.
 		foreach (int id in ids) {
 			if (!data.collectables.Contains(id)) {
 				data.collectables.Add(id);
+				this.dirty = true;
 			}
 		}
 	}

@@ -227,7 +227,7 @@ public class MenuJobTests
 	}
 
 	[Fact]
-	public void GiftsReceivedAreRedeemedOnEnteringTheStore()
+	public void GiftsReceivedAreRedeemedOnEnteringTheStoreAndKept()
 	{
 		BootToMenu(NewPrefsFile());
 		LogIn();
@@ -237,7 +237,30 @@ public class MenuJobTests
 
 		Click("Store");
 		Assert.True(WaitFor(() => Shows("GIFTS"), 3f));
-		Assert.True(WaitFor(() => Profile.activeProfile.HasCollectable(7), 5f));
+		Assert.True(WaitFor(() => Profile.activeProfile.HasCollectable(7) && !Shows("GIFTS"), 5f));
+
+		// The server kept it: a new login loads it again.
+		Click("Main menu");
+		Assert.True(WaitFor(() => InScene("_MainMenu", "Play") && Shows("Log out"), 5f));
+		Click("Log out");
+		Assert.True(WaitFor(() => Shows("Log in") && !Profile.activeProfile.loading, 3f));
+		LogIn();
+		Assert.True(Profile.activeProfile.HasCollectable(7));
+	}
+
+	[Fact]
+	public void TheGiftLinkOpensItsCardInTheViewerAfterRedemption()
+	{
+		BootToMenu(NewPrefsFile());
+		ShareCardRequest gift = new ShareCardRequest("100002", "100001", 14);
+		Send(gift);
+
+		// The feed post's link ?gift=<hash> reaches the game as a page parameter.
+		Boot(NewPrefsFile(), "gift=" + gift.result);
+		Assert.True(WaitFor(() => InScene("_MainMenu", "Play") && Shows("Log in"), 10f));
+		LogIn();
+		Click("Store");
+		Assert.True(WaitFor(() => Shows("Give") && ((CollectableViewer)UnityEngine.Object.FindObjectOfType(typeof(CollectableViewer))).activeCollectable.id == 14, 8f));
 	}
 
 	[Fact]
