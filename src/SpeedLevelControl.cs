@@ -70,9 +70,9 @@ public class SpeedLevelControl : MonoBehaviour {
 	
 	private IEnumerator ManagePlayerSpeed () {
 		while (true) {
-			// While paused by game over or heavy traffic, the level baseline follows the player so
-			// that distance is not counted later.
-			if (game.gameover || heavyTraffic.heavyTrafficActive) {
+			// While paused by game over, a restart or heavy traffic, the level baseline follows the
+			// player so that distance is not counted later.
+			if (game.gameover || !game.playing || heavyTraffic.heavyTrafficActive) {
 				distanceThisLevel = player.distanceTravelled;
 				yield return null;
 				continue;

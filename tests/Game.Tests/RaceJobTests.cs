@@ -228,7 +228,9 @@ public class RaceJobTests
 		Assert.True(WaitFor(() => Shows("Restart this race? Your score will be lost.") && Button("OK") != null, 2f));
 		Click("OK");
 		Assert.True(WaitFor(() => !game.paused && !game.playing, 3f));
-		Assert.True(WaitFor(() => game.playing, 8f));
+		// No speed level fires while the race is stopped for the restart.
+		Assert.True(WaitFor(() => game.playing || HudShows("message speedup"), 8f));
+		Assert.True(game.playing && !HudShows("message speedup"));
 		Assert.True(car.distanceTravelled < 50f);
 
 		ClickHud("HUD_PAUSE");
