@@ -39,6 +39,7 @@ public class AchievementCounter : MonoBehaviour {
 
     private void OnDestroy() {
         Achievement.onAchievementUnlocked -= OnAchievementUnlocked;
+        RaceEvents.onGeneralEvent -= OnGeneralEvent;
     }
 
     /*

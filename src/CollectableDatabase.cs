@@ -175,9 +175,10 @@ public class CollectableInfo
 			{
 				Debug.LogError("Error downloading collectable picture. (" + pictureUrl + ")");
 			}
-
-			www.Dispose();
 		}
+
+		// Disposed also when interrupted, which stops the unfinished download.
+		www.Dispose();
 
 		// Reset so a later load is not cut short by an old interruption.
 		loadingInterrupted = false;

@@ -255,11 +255,12 @@ public class CollectableSelector : GuiScreen {
 	/// Fades out over half the duration, loads, then fades back in over the other half.
 	/// </summary>
 	private IEnumerator Load (bool next) {
+		// Set before the fade-out, so the arrows take no second click until the page is in.
+		loading = true;
+		
 		// Stops any running fade so two fades do not write contentAlpha at once.
 		StopCoroutine("FadeContent");
 		yield return StartCoroutine("FadeContent", new FadeInfo(0f, fadeDuration * 0.5f));
-		
-		loading = true;
 		
 		Coroutine req = next ? collectableData.LoadNext () : collectableData.LoadPrev();
 		yield return req;

@@ -97,6 +97,7 @@ public class FriendsList
         // The clamped values are what lastSearch keeps, so paging works from the sanitized
         // numbers.
         offset = Mathf.Max(0, offset);
+        Search previous = lastSearch;
         lastSearch = new Search(limit, offset, filter);
 
         StringBuilder query = new StringBuilder();
@@ -119,8 +120,9 @@ public class FriendsList
         // do request
         yield return Facebook.FqlRequest(query.ToString());
 
-        // parse returned data into list
+        // parse returned data into list; a failed request keeps the old page, so its search stays
         if (Facebook.graphResult != null) ParseFriendsList(Facebook.graphResult, limit, offset);
+        else lastSearch = previous;
 
         // indicate, that we loaded the data
         loading = false;

@@ -73,7 +73,7 @@ public class GoogleAnalytics {
 
         // utmz Cookie Parameters:
         string utmz = utmn + "." +                  //< Source: utmn
-            time + "2.2.2." +                       //< Timestamp, visits and campaign number
+            time + ".2.2.2." +                      //< Timestamp, visits and campaign number
             campaign;
 
         // An empty page name falls back to the currently loaded scene name.
@@ -95,7 +95,7 @@ public class GoogleAnalytics {
         requestParams.Add("utmdt", WWW.EscapeURL(page));   // Page Title
         requestParams.Add("utmhid", hid.ToString());    // Fixed key
         requestParams.Add("utmr", "-");                 // URL of the referring site
-        requestParams.Add("utmp", page);                // Page / Domain
+        requestParams.Add("utmp", WWW.EscapeURL(page)); // Page / Domain
         requestParams.Add("utmac", WWW.EscapeURL(accountid)); // Account string
         requestParams.Add("utmcc", "__utma" + equals + utma + "__utmz" + equals + utmz);             // Cookie
 
@@ -104,13 +104,13 @@ public class GoogleAnalytics {
         if (category.Length > 0 && action.Length > 0)
         {
             // value.action*opt_label*opt_value
-            var utme =  "5(" + category + "*" + action;
+            var utme =  "5(" + WWW.EscapeURL(category) + "*" + WWW.EscapeURL(action);
 
             // The value is only attached when a label is present; with no label, opt_value is
             // dropped.
             if(opt_label.Length > 0)
             {
-                utme += ("*" + opt_label + ")" + "(" + opt_value.ToString() + ")");
+                utme += ("*" + WWW.EscapeURL(opt_label) + ")" + "(" + opt_value.ToString() + ")");
             }
             else
             {
@@ -137,10 +137,9 @@ public class GoogleAnalytics {
 
     private static long GetEpochTime()
     {
-        System.DateTime now = System.DateTime.Now;
-        // Parsed from a culture-dependent string and compared with local time, so the result
-        // follows local time.
-        System.DateTime epochStart = System.Convert.ToDateTime("1/1/1970 0:00:00 AM");
+        System.DateTime now = System.DateTime.UtcNow;
+        // Both in UTC, so the result is the same in every culture and time zone.
+        System.DateTime epochStart = new System.DateTime(1970, 1, 1, 0, 0, 0, System.DateTimeKind.Utc);
         System.TimeSpan epochTime;
 
         epochTime = now.Subtract(epochStart);

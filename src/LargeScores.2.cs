@@ -38,9 +38,9 @@ public class ScoreList : System.Collections.IEnumerable {
 	}
 	
 	public void Add(ScoreEntry entry) {
-		// Both fields start null, so Add dereferences null until first and last are set elsewhere.
-		last = last.rank > entry.rank ? entry : last;
-		first = first.rank < entry.rank ? entry : first;
+		// The first entry added sets both; later ones move first down and last up by rank.
+		last = last == null || last.rank < entry.rank ? entry : last;
+		first = first == null || first.rank > entry.rank ? entry : first;
 		list.Add(entry);
 	}
 	

@@ -171,9 +171,10 @@ public abstract class Profile {
 			yield return new WaitForEndOfFrame();
 			
 			if (dirty) {
-				yield return Save();
-				// Cleared only after the save, so changes made while it is saving are lost.
+				// Cleared before the save, so changes made while it is saving set it again and are
+				// saved next.
 				dirty = false;
+				yield return Save();
 			}
 		
 			yield return null;

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -333,6 +334,9 @@ public class MenuJobTests
 		TextWriter console = Console.Out;
 		StringWriter printed = new StringWriter();
 		Console.SetOut(TextWriter.Synchronized(printed));
+		// Also where the culture reads dates otherwise.
+		CultureInfo culture = CultureInfo.CurrentCulture;
+		CultureInfo.CurrentCulture = new CultureInfo("ar-SA");
 		try {
 			Click("Store");
 			Assert.True(WaitFor(() => printed.ToString().Contains(
@@ -340,6 +344,7 @@ public class MenuJobTests
 		}
 		finally {
 			Console.SetOut(console);
+			CultureInfo.CurrentCulture = culture;
 		}
 	}
 }

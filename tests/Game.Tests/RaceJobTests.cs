@@ -238,6 +238,9 @@ public class RaceJobTests
 		Click("Main menu");
 		Assert.True(WaitFor(() => Application.loadedLevelName == "_MainMenu" && Button("Play") != null, 5f));
 		Assert.Empty(Host.Exceptions);
+		// The race's objects take their race event handlers with them.
+		Delegate handlers = (Delegate)typeof(RaceEvents).GetField("onGeneralEvent", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).GetValue(null);
+		Assert.DoesNotContain(handlers.GetInvocationList(), h => h.Target is UnityEngine.Object o && o == null);
 	}
 
 	[Fact]

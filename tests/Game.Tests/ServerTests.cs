@@ -37,13 +37,17 @@ public class ServerTests
 		profile.CompleteLevel(2);
 		Host.Step();
 		Assert.True(profile.saving);
+		// A change made while it saves is saved next.
+		profile.AddCoins(25);
+		StepUntil(() => !profile.saving);
+		Assert.True(WaitFor(() => profile.saving, 1f));
 		StepUntil(() => !profile.saving);
 
 		FacebookProfile again = new FacebookProfile("100006");
 		again.Load();
 		StepUntil(() => !again.loading);
 		Assert.Same(again, Profile.activeProfile);
-		Assert.Equal(150, again.GetCoins());
+		Assert.Equal(175, again.GetCoins());
 		Assert.True(again.HasLevel(3));
 	}
 
@@ -71,6 +75,17 @@ public class ServerTests
 		Assert.Equal("100002", last.player.id);
 		Assert.False(second.hasNext);
 		Assert.True(second.hasPrev);
+	}
+
+	[Fact]
+	public void ScoreListKeepsTheLowestAndHighestRank()
+	{
+		ScoreList scores = new ScoreList(10);
+		scores.Add(new ScoreEntry(4, null, 700));
+		scores.Add(new ScoreEntry(2, null, 900));
+		scores.Add(new ScoreEntry(5, null, 500));
+		Assert.Equal(new[] { 2, 5 }, new[] { scores.first.rank, scores.last.rank });
+		Assert.True(scores.hasPrev && scores.hasNext);
 	}
 
 	[Fact]
