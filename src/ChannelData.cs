@@ -39,7 +39,10 @@ public class ChannelData : Channel {
 	public Coroutine FadeSingleSource(ManagedAudioSet mas, AudioSource aus, float tgt, float duration) {
 		// No source means no coroutine is started and null is returned.
 		if (aus == null) return null;
-		return Coroutines.Run(Fade(mas, aus, aus.volume, tgt, duration));
+		// The source's volume already holds the global, channel and clip volumes, so the fade starts
+		// from what is left of it once they are taken out; a silent source fades from 0.
+		float full = Channels.VolumeForClip(mas, mas.desiredVolume);
+		return Coroutines.Run(Fade(mas, aus, full > 0 ? aus.volume / full : 0, tgt, duration));
 	}
 	public Coroutine FadeSingleSource(ManagedAudioSet mas, AudioSource aus, float src, float tgt, float duration) {
 		return Coroutines.Run(Fade(mas, aus, src, tgt, duration));

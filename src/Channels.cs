@@ -47,11 +47,12 @@ public static class Channels {
 	} 
 	
 	/// <summary>
-	/// Clips without an AudioClip get no channel and are not tracked.
+	/// Clips without an AudioClip get no channel and are not tracked. A clip whose name holds no
+	/// channel key goes on sfx.
 	/// </summary>
 	public static void Register(ManagedAudioSet mc) {
 		if (mc.clip != null) {
-			var channel = GetChannelFromClipName(mc.clip.name); 
+			var channel = GetChannelFromClipName(mc.clip.name) ?? GetChannel("sfx");
 			channel.Add(mc);
 			mc.channel = channel;
 		}

@@ -421,6 +421,7 @@ public class ManagedClip : EnableCallbacks, ManagedAudioSet {
 	
 	/// <summary>
 	/// Destroys the AudioSource component, not its GameObject; unknown sources are just destroyed.
+	/// A source already destroyed (with its object) drops every destroyed entry instead.
 	/// </summary>
 	public void CleanUp(AudioSource aus) {
 		if (aus) {
@@ -430,6 +431,8 @@ public class ManagedClip : EnableCallbacks, ManagedAudioSet {
 				continuous.RemoveAt(srcIndex);
 			}
 			GameObject.Destroy(aus);
+		} else {
+			CleanSources();
 		}
 	}
 

@@ -35,8 +35,8 @@ public class PlayAmbient : MonoBehaviour {
 
 			yield return null;
 		}
-		// Reapplies the last lerped value once the timer has run out.
-		aus.volume = Channels.VolumeForClip(sound, vol);
+		// Sets the full volume once the timer has run out, since the last step may land short of it.
+		aus.volume = Channels.VolumeForClip(sound, volume);
 	}
 	
 	private void OnDrawGizmosSelected() {
