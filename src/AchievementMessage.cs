@@ -61,12 +61,13 @@ public class AchievementMessage : HUDMessage {
 		ManagedClip clip = ManagedAudio.GetClip(sound_activate);
 		if (clip != null)
 			clip.PlayOnce();
-		// A new display restarts the sequence instead of running two at once.
-		StopCoroutine("DoDisplay");
+		// A new display restarts the sequence instead of running two at once; stopping all also
+		// ends the fade and scale it started.
+		StopAllCoroutines();
 		return StartCoroutine("DoDisplay");
 	}
 	public override void CancelDisplay() {
-		StopCoroutine("DoDisplay");
+		StopAllCoroutines();
 		alpha = 0;
 	}
 

@@ -99,9 +99,8 @@ public class CountDownMessage : HUDMessage {
 			numberAlpha = 1.0f;
 			hudNumber.UpdateNumber(i);
 
-			// For the first count this gives index -1 modulo the sound count, which is negative in
-			// C#.
-			ManagedClip countBeep = ManagedAudio.GetClip(sound_counts[(Mathf.Abs(i-countDownAmount)-1)%sound_counts.Length]);
+			// The first count plays the first sound, the next the second, wrapping around the list.
+			ManagedClip countBeep = ManagedAudio.GetClip(sound_counts[Mathf.Abs(i-countDownAmount)%sound_counts.Length]);
 			if (countBeep != null)
 				countBeep.PlayOnce();
 

@@ -17,18 +17,18 @@ public class GameOverlay : MonoBehaviour {
 		protected BaseFader () {}
 		
 		public Coroutine FadeIn () {
-			return FadeIn(fadeDuration);
+			return FadeIn(fadeDuration, easing);
 		}
 		public Coroutine FadeIn (float duration) {
-			// Overloads without an easing argument use EasingType.none, not the serialized easing
-			// field.
+			// Overloads with a duration but no easing argument use EasingType.none; those without
+			// either use the serialized fadeDuration and easing fields.
 			return FadeIn(duration, EasingType.none);
 		}
 		public Coroutine FadeIn (float duration, EasingType ease) {
 			return FadeTo( maxAlpha, duration, ease );
 		}
 		public Coroutine FadeOut () {
-			return FadeOut(fadeDuration);
+			return FadeOut(fadeDuration, easing);
 		}
 		public Coroutine FadeOut (float duration) {
 			return FadeOut(duration, EasingType.none);

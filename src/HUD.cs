@@ -83,8 +83,9 @@ public class HUD : MonoBehaviour
 		AddToElements(messages, n => n.message, n => n.id);
 		AddToElements(floaters, n => n.floater, n => n.id);
 		
-		// Added even when lives is unassigned, so SetGlobalAlpha would then hit a null entry.
-		elements.Add("lives", lives);
+		// Added only when assigned, as the alpha setters call into every entry.
+		if(lives != null)
+			elements.Add("lives", lives);
 	}
 	
 	private void AddToElements<T>(ICollection<T> items, Func<T, HUDElement> toHUDElem, Func<T, string> toId)
@@ -216,7 +217,7 @@ public class HUD : MonoBehaviour
 	public void SetLocalAlpha(float alpha)
 	{
 		foreach(var elem in elements)
-			SetGlobalAlpha(elem.Key, alpha);
+			SetLocalAlpha(elem.Key, alpha);
 	}
 	
 	public HUDElement GetHUDElement(string id)

@@ -50,7 +50,8 @@ public abstract class HUDElement : MonoBehaviour
 		
 		set
 		{
-			flashIndex += value ? 1 : -1;
+			// A false set while not flashing leaves the counter at zero.
+			flashIndex = Mathf.Max(flashIndex + (value ? 1 : -1), 0);
 			
 			// The coroutine starts and stops only on the edge between zero and nonzero, so
 			// repeated true sets do not start extra flash loops.

@@ -125,7 +125,7 @@ public class HUDIcon:MonoBehaviour
 		multiply,
 		masked
 	}
-	static Dictionary<BlendType, Dictionary<Texture2D, Material>> matSet = new Dictionary<BlendType, Dictionary<Texture2D, Material>>();
+	static Dictionary<KeyValuePair<BlendType, Sorting>, Dictionary<Texture2D, Material>> matSet = new Dictionary<KeyValuePair<BlendType, Sorting>, Dictionary<Texture2D, Material>>();
 	static private Mesh _quad = null;
 
 	/// <summary>
@@ -505,14 +505,13 @@ public class HUDIcon:MonoBehaviour
 	/// <param name="tex">Tex.</param>
 	static public Material GetMaterial(BlendType type, Sorting sorting, Texture2D tex)
 	{
-		// Materials are shared per blend type and texture and kept across scene loads. Sorting is
-		// not part of the key, so the first sorting requested for a pair sets the render queue for
-		// every later caller.
-		if (!matSet.ContainsKey(type))
+		// Materials are shared per blend type, sorting and texture and kept across scene loads.
+		var key = new KeyValuePair<BlendType, Sorting>(type, sorting);
+		if (!matSet.ContainsKey(key))
 		{
-			matSet.Add(type, new Dictionary<Texture2D, Material>());
+			matSet.Add(key, new Dictionary<Texture2D, Material>());
 		}
-		var ms = matSet[type];
+		var ms = matSet[key];
 		if (!ms.ContainsKey(tex))
 		{
 			Material mat;
@@ -792,11 +791,11 @@ public class HUDIcon:MonoBehaviour
 		}
 		Camera hudCamera = layer.HUDCamera;
 		// Screen y is flipped because rect.y counts from the top while ScreenToWorldPoint counts
-		// from the bottom. The bottom cutoff is scaled by Screen.height, not rect.height, unlike
-		// left, right and top. Depth in 0..1 puts the quad between nearClipPlane + 1.1 and
-		// nearClipPlane + 0.1, so a larger depth lands closer to the camera.
-		Vector3 bl = hudCamera.ScreenToWorldPoint(new Vector3(rect.x + (rect.width * cutoffSettings.left), Screen.height - ((Screen.height * cutoffSettings.bottom) + rect.y), hudCamera.nearClipPlane + 1.1f - depth));
-		Vector3 tr = hudCamera.ScreenToWorldPoint(new Vector3(rect.x + (rect.width * cutoffSettings.right), Screen.height - ((Screen.height * cutoffSettings.bottom) + rect.y + rect.height * cutoffSettings.top), hudCamera.nearClipPlane + 1.1f - depth));
+		// from the bottom. Like left, right and top, the bottom cutoff is scaled by the rect's
+		// size. Depth in 0..1 puts the quad between nearClipPlane + 1.1 and nearClipPlane + 0.1,
+		// so a larger depth lands closer to the camera.
+		Vector3 bl = hudCamera.ScreenToWorldPoint(new Vector3(rect.x + (rect.width * cutoffSettings.left), Screen.height - ((rect.height * cutoffSettings.bottom) + rect.y), hudCamera.nearClipPlane + 1.1f - depth));
+		Vector3 tr = hudCamera.ScreenToWorldPoint(new Vector3(rect.x + (rect.width * cutoffSettings.right), Screen.height - ((rect.height * cutoffSettings.bottom) + rect.y + rect.height * cutoffSettings.top), hudCamera.nearClipPlane + 1.1f - depth));
 		Vector3 diff = tr - bl;
 		transform.position = (bl + tr) * 0.5f;
 		transform.forward = -layer.HUDTransform.forward;
@@ -804,9 +803,8 @@ public class HUDIcon:MonoBehaviour
 		// sit at -1..1 in local space; scale then grows or shrinks it around the centre set above.
 		RotateScaleMesh(Vector3.Project(diff, layer.HUDTransform.right).magnitude * 0.5f * scale, 
         Vector3.Project(diff, layer.HUDTransform.up).magnitude * 0.5f * scale);
-		// With an untouched cutoff the UVs set by SetFrame stay valid, so they are only rebuilt
-		// here when the cutoff differs from 0,1,1,0.
-		if (cutoffSettings.isAbnormal && !useAtlas)
+		// The UVs follow the cutoff, also when it is set back to 0,1,1,0.
+		if (!useAtlas)
 		{
 			SetUV(cutoffSettings, currentFrame);
 		}

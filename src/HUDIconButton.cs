@@ -60,10 +60,14 @@ public abstract class HUDIconButton : MonoBehaviour
 		set
 		{
 			// Only a real change touches the manager, so repeated assignments never subscribe or
-			// unsubscribe twice.
+			// unsubscribe twice. Until Start has set the id it subscribes by this flag itself.
 			if(_disabled != value)
 			{
 				_disabled = value;
+				if(id == null)
+				{
+					return;
+				}
 				if(_disabled)
 				{
 					manager.UnsubscribeButton(id);
@@ -119,6 +123,11 @@ public abstract class HUDIconButton : MonoBehaviour
 			// The disabled look takes precedence over hover.
 			if(disabled)
 			{
+				if(wasSelected)
+				{
+					OnRollOut();
+				}
+				wasSelected = false;
 				hudIcon.mainColor = disabledColor;
 				if(useAtlas)
 				{
@@ -130,13 +139,14 @@ public abstract class HUDIconButton : MonoBehaviour
 				}
 				else
 				{
-					hudIcon.texture = disabledIcon;
+					// Without a disabled icon the normal one is only tinted.
+					hudIcon.texture = disabledIcon != null ? disabledIcon : icon;
 				}
 			}
 			else if(manager.IsSelected(id))
 			{
 				// OnRollOver fires only on the first selected frame; OnRollOut fires only on the
-				// first frame after.
+				// first frame after, or on disabling.
 				if(!wasSelected)
 				{
 					OnRollOver();	

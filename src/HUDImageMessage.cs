@@ -43,15 +43,14 @@ public class HUDImageMessage : HUDMessage
 		if(clip != null)
 			clip.PlayOnce();
 		
-		// Restarting by name cuts off a display already running, but a scale started by the
-		// earlier run keeps going.
-		StopCoroutine("DoDisplay");
+		// Restarting cuts off a display already running, with the fade and scale it started.
+		StopAllCoroutines();
 		return StartCoroutine("DoDisplay");
 	}
 	
 	public override void CancelDisplay()
 	{
-		StopCoroutine("DoDisplay");
+		StopAllCoroutines();
 		this.alpha = 0;
 	}
 	

@@ -122,7 +122,9 @@ public class HUDNumber : HUDElement
 		else if(number <= 99)
 			elems = 2;
 		else
-			elems = 3;
+			elems = number.ToString().Length;
+		// Never more than there are elements to shift.
+		elems = Mathf.Min(elems, elements.Length);
 		
 		rectsToCenter.Clear();
 		

@@ -108,11 +108,12 @@ public class HighscoreScreen : GuiScreen {
 
         origStyle = GUIStyles.GetStyle("button_green");
 
-        // The main menu button is never gated by blockAll, so it can call Back again while
-        // leaving.
+        // Like back, the main menu button stays disabled once leaving has begun.
+        GUI.enabled = prevEnabled && !blockAll;
         if(PelbevikButtonManager.Button(Master2D.Rectangle("LEADERBOARD_MENU"), translator.Translate("_MainMenu"), origStyle, ButtonType.BACK)) {
             Back();
         }
+        GUI.enabled = prevEnabled;
         
         origStyle = GUIStyles.GetStyle("button_toggle");
 

@@ -31,7 +31,7 @@ public class SetFaderColor : MonoBehaviour {
     }
     
     void SetFader() {
-        Platform currentPlatform = Platform.Android;
+        Platform currentPlatform = Application.isWebPlayer ? Platform.Web : ( Application.platform == RuntimePlatform.IPhonePlayer ? Platform.iOS : Platform.Android );
         FaderSettings setting = faderSettings.Find( ( fs ) => fs.platform == currentPlatform );
         if( setting == null || !setting.enable ) {
             return;

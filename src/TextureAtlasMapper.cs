@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 
 public class TextureAtlasMapper { 
@@ -50,7 +51,8 @@ public class TextureAtlasMapper {
 			}
 
 			name = p[1];
-			rect = new Rect(float.Parse(p[3]), float.Parse(p[4]), float.Parse(p[5]), float.Parse(p[6]));
+			// The file's numbers use a decimal point whatever the machine's locale.
+			rect = new Rect(float.Parse(p[3], CultureInfo.InvariantCulture), float.Parse(p[4], CultureInfo.InvariantCulture), float.Parse(p[5], CultureInfo.InvariantCulture), float.Parse(p[6], CultureInfo.InvariantCulture));
 
 			if (bindings.ContainsKey(name)) {
 				throw new Exception(string.Format("You have a duplicate name: '{0}' in your bindingfile this is NOT acceptable", name));

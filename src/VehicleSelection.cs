@@ -272,7 +272,7 @@ public class VehicleSelection : SelectionSubScreen
 				if(changed && !equip)
 				{
 					if(maxUpgradesSelected >= 0)
-						while(selectedUpgrades.Count >= maxUpgradesSelected)
+						while(selectedUpgrades.Count > 0 && selectedUpgrades.Count >= maxUpgradesSelected)
 							selectedUpgrades.RemoveAt(0);
 						
 					selectedUpgrades.Add(u);

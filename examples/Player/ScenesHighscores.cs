@@ -31,7 +31,7 @@ public static partial class Scenes
 
 		// The main menu fades out to white; this scene fades back in.
 		SetFaderColor.FaderSettings fadeIn = new SetFaderColor.FaderSettings();
-		fadeIn.platform = SetFaderColor.Platform.Android;
+		fadeIn.platform = SetFaderColor.Platform.Web;
 		fadeIn.type = SetFaderColor.FaderType.GUI;
 		fadeIn.color = new Color(1f, 1f, 1f, 0f);
 		fadeIn.fadeDuration = 0.3f;

@@ -17,7 +17,7 @@ public class ButtonManagerTests
 		manager = go.AddComponent<ButtonManager>();
 	}
 
-	class CountingButton : HUDIconButton
+	internal class CountingButton : HUDIconButton
 	{
 		public int clicks;
 

@@ -129,6 +129,11 @@ public class MenuJobTests
 		Assert.Empty(VehicleSelection.selectedUpgrades);
 		Click(Master2D.Rectangle("SELECTION_CAR_UPGRADE_1"));
 		Assert.Equal(new[] { 1 }, VehicleSelection.selectedUpgrades.Select(u => u.id));
+		// With a limit of no upgrades, turning one on still adds it.
+		((VehicleSelection)UnityEngine.Object.FindObjectOfType(typeof(VehicleSelection))).maxUpgradesSelected = 0;
+		Click(Master2D.Rectangle("SELECTION_CAR_UPGRADE_1"));
+		Click(Master2D.Rectangle("SELECTION_CAR_UPGRADE_1"));
+		Assert.Equal(new[] { 1 }, VehicleSelection.selectedUpgrades.Select(u => u.id));
 
 		Click("Select track");
 		Assert.True(WaitFor(() => Button("Play") != null && Shows("City") && !Shows("Select vehicle"), 3f));
@@ -276,6 +281,8 @@ public class MenuJobTests
 
 		Click("Highscores");
 		Assert.True(WaitFor(() => InScene("_Highscores", "Main menu") && Shows("Ivo Hart") && Shows("Hana Grant"), 5f));
+		// The fader that the main menu left white fades in with the web build's settings.
+		Assert.True(WaitFor(() => !FaderOnGUI.instance.enabled, 2f));
 
 		// The coast's small board opens its large board, which starts with the truck.
 		Click(Master2D.Rectangle("LEADERBOARD_TABLE_3"));
