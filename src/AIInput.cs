@@ -45,13 +45,14 @@ public class AIInput : CarInput {
 
 	/// <summary>
 	/// Every coroutine is restarted here, so calling this again resets lane changing instead of
-	/// stacking loops. StopAllCoroutines also ends ChangeLaneImpl, which is why changingLane and
-	/// the blinkers are reset by hand.
+	/// stacking loops. StopAllCoroutines also ends ChangeLaneImpl, which is why changingLane, the
+	/// lane claim and the blinkers are reset by hand.
 	/// </summary>
 	public override void ActivateInput() {
 		
 		blinkers.SwitchOff();
 		changingLane = false;
+		car.desiredLane = LanePosition.none;
 		steering = 0.0f;
 		
 		StopAllCoroutines();
@@ -72,6 +73,7 @@ public class AIInput : CarInput {
 	public override void DeactivateInput() {
 		StopAllCoroutines();
 		blinkers.SwitchOff();
+		car.desiredLane = LanePosition.none;
 		base.DeactivateInput();
 	}
 
@@ -178,9 +180,10 @@ public class AIInput : CarInput {
 					throttle = 2f; // Vroom!
 				}
 
-				// After this yield the next-car check below still runs in the same pass and can
-				// overwrite the throttle.
+				// The next-car check below is skipped while deadlocked, so it cannot overwrite the
+				// throttle.
 				yield return null; // Prevent infinite loop
+				continue;
 			}
 			
 			// Fetch the next car in the current lane
@@ -223,13 +226,16 @@ public class AIInput : CarInput {
 			CarRoadNavigation otherCar = trafficManager.GetPreviousCarInLane(car, car.currentLane, dangerDistance, out actualDistance);
 			
 			if (otherCar != null && otherCar != playerCar) {
-				// Give it something to lean against
-				normalSpeed = car.speedControl.possibleSpeed;
+				// Give it something to lean against; the cruise speed is saved once, when the
+				// leaning starts.
+				if (normalSpeed == 0f)
+					normalSpeed = car.speedControl.possibleSpeed;
 				// Stay 5 faster than the car behind but 5 below the player. For example, a car
 				// behind at 20 with the player at 30 gives 25.
 				car.speedControl.possibleSpeed = Mathf.Clamp(otherCar.roadSpeed + 5f, 1f, playerCar.roadSpeed - 5f);
 			} else if(normalSpeed != 0f) {
 				car.speedControl.possibleSpeed = normalSpeed;
+				normalSpeed = 0f;
 			}
 			
 			yield return null;

@@ -34,7 +34,11 @@ public class AdditiveObjectLoader : MonoBehaviour
 		if(loadAsync)
 			yield return Application.LoadLevelAdditiveAsync(scene);
 		else
+		{
 			Application.LoadLevelAdditive(scene);
+			// The level is loaded at the end of this frame, so its objects are there from the next.
+			yield return null;
+		}
 		
 		loading = false;
 		

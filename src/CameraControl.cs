@@ -165,11 +165,12 @@ public class CameraControl : MonoBehaviour
 			if (activeWeight >= 1) break;
 		}
 		
-		// With activeWeight 0 the camera keeps its current pose.
-		position = Vector3.Lerp(position, weightedPosition, activeWeight);
-		heading = Vector3.Lerp(heading, weightedHeading, activeWeight);
-		up = Vector3.Lerp(up, weightedUp, activeWeight);
-		weightedFOV = Mathf.Lerp(weightedFOV, totalFOV, activeWeight);
+		// The sums are already weighted, so the current pose only fills the weight left over. With
+		// activeWeight 0 the camera keeps its current pose.
+		position = position * (1 - activeWeight) + weightedPosition;
+		heading = heading * (1 - activeWeight) + weightedHeading;
+		up = up * (1 - activeWeight) + weightedUp;
+		weightedFOV = weightedFOV * (1 - activeWeight) + totalFOV;
 
 		// Offsets are summed after blending, using the blended heading and up.
 		Vector3 totalDelta = Vector3.zero;

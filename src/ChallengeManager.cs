@@ -91,7 +91,7 @@ public class ChallengeManager : MonoBehaviour
 		VehicleSelection.selectedUpgrades.Clear();
 		foreach(UpgradeInfo upgrade in upgrades.upgrades)
 		{
-			if(Profile.activeProfile.HasUpgrade(upgrade.id))
+			if(System.Array.IndexOf(activeChallenge.upgradeIds, upgrade.id) >= 0)
 			{
 				ub.Append(upgrade.id).Append(",");
 				VehicleSelection.selectedUpgrades.Add(upgrade);

@@ -41,10 +41,16 @@ public class GameTime : MonoBehaviour {
 	}
 
 	public void Pauze () {
+		cachedNow = now;
 		running = false;
 	}
 
+	/// <summary>
+	/// Moves the start on by the time spent paused, so elapsed time carries on from where it froze.
+	/// </summary>
 	public void Resume () {
+		if (!running)
+			startTime += DateTime.Now - cachedNow;
 		running = true;
 	}
 

@@ -11,7 +11,7 @@ public abstract class Pickup : MonoBehaviour {
 	
 	void OnTriggerEnter(Collider other) {
 		CarRoadNavigation carNav = other.GetComponent<CarRoadNavigation>();
-		if(carNav == null) {
+		if(carNav == null || !this.enabled) {
 			return;
 		}
 		
@@ -41,8 +41,8 @@ public abstract class Pickup : MonoBehaviour {
 	}
 	
 	void Disable() {
-		// Only this script and the renderers are turned off; the collider stays, so triggers may
-		// still fire while disabled.
+		// Only this script and the renderers are turned off; the collider stays, so triggers still
+		// fire while disabled and OnTriggerEnter ignores them.
 		this.enabled = false;
 		SetRendererState(false);
 	}

@@ -98,8 +98,6 @@ public class RoadManager : MonoBehaviour {
     private IEnumerator Start() {
         yield return pool.WaitUntilReady();
 
-        InitRoad();
-
         QualityPreset setting = quality.quality;
 
         foreach (RoadManagerSettings roadSettings in overrideSettings) {
@@ -108,6 +106,8 @@ public class RoadManager : MonoBehaviour {
             }
             numSegments = roadSettings.numSegments;
         }
+
+        InitRoad();
 
         initialized = true;
     }

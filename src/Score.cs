@@ -163,7 +163,7 @@ public class Score : MonoBehaviour {
 			// Picks the boost sound by chain length, holding at the last entry once the chain
 			// exceeds the array.
 			int i = Mathf.Min(boostOvertakes, sound_overtakeScoreBoost.Length - 1);
-			if (boostOvertakes <= i)
+			if (i >= 0)
 				soundScore = sound_overtakeScoreBoost[i];
 		} else
 			soundScore = Utils.PickRandom(sound_overtakeScore);

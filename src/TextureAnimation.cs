@@ -49,6 +49,12 @@ public class TextureAnimation : MonoBehaviour
 		StartCoroutine(DoAnimation());
 	}
 
+	void OnDestroy()
+	{
+		// The copy made in Start goes with this object.
+		Destroy(material);
+	}
+
 	IEnumerator DoAnimation()
 	{
 		int index = 0;

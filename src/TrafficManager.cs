@@ -473,8 +473,8 @@ public class TrafficManager : MonoBehaviour
 		}
 		
 		rankIndex--;
-		// Index 0 is never checked, and neither is the last index.
-		for(int j = rankIndex; j > 0; j--)
+		// The last index is never checked.
+		for(int j = rankIndex; j >= 0; j--)
 		{
 			if(j < 0 || j >= carsOnRoad.Count - 1)
 				continue;

@@ -38,8 +38,8 @@ public abstract class WorldObject : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Cached world position; it does not follow changes made directly to the transform, so move
-	/// through position or WorldMove.
+	/// Cached world position, read from the transform in Awake; it does not follow later changes
+	/// made directly to the transform, so move through position or WorldMove.
 	/// </summary>
 	private Vector3 _position = Vector3.zero;
 	/// <summary>
@@ -70,6 +70,10 @@ public abstract class WorldObject : MonoBehaviour {
 	public virtual void WorldMove (Vector3 moveVector) {
 		position += moveVector;
 		trans.position = position;
+	}
+
+	private void Awake() {
+		_position = trans.position;
 	}
 
 	protected virtual void Start() {

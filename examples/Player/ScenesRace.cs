@@ -36,8 +36,12 @@ public static partial class Scenes
 		stations.meterInterval = 500;
 		pool.specialSegments = new SpecialSegmentType[] { stations };
 		RoadManager roadManager = road.AddComponent<RoadManager>();
-		roadManager.numSegments = 4;
-		roadManager.overrideSettings = new RoadManager.RoadManagerSettings[0];
+		// Four segments at the player's quality, which overrides the default.
+		roadManager.numSegments = 3;
+		RoadManager.RoadManagerSettings medium = new RoadManager.RoadManagerSettings();
+		medium.quality = QualityPreset.Medium;
+		medium.numSegments = 4;
+		roadManager.overrideSettings = new RoadManager.RoadManagerSettings[] { medium };
 
 		TrafficManager traffic = Create("TrafficManager", "TrafficManager", null).AddComponent<TrafficManager>();
 		CarSpawnSet cars = new CarSpawnSet();

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using UnityEngine;
 using UnityHost;
 using Xunit;
@@ -31,6 +32,10 @@ public class RaceJobTests
 			Host.Step(2);
 		}
 		Click("Play");
+		// The road is built with the segment count of the player's quality.
+		RoadManager road = null;
+		Assert.True(WaitFor(() => (road = Utils.GetComponentWithTag<RoadManager>()) != null && road.segments.Count > 0, 10f));
+		Assert.Equal(4, road.segments.Count);
 		Assert.True(WaitFor(() => Application.loadedLevelName == Scenes.levelScenes[level] && game != null && game.initialized, 10f));
 		Assert.False(game.playing);
 		Assert.True(WaitFor(() => game.playing, 6f));
@@ -165,6 +170,14 @@ public class RaceJobTests
 		Assert.True(before < 70f);
 		Assert.True(WaitFor(() => car.fuel.amount > before + 20f, 10f));
 		Assert.Equal(100f, car.fuel.amount, 0.5f);
+		// Entering the station again in its cooldown, the car's collider off and on, pays nothing.
+		Score score = Utils.GetComponentWithTag<Score>();
+		int points = score.score;
+		car.collider.enabled = false;
+		Host.Step(1);
+		car.collider.enabled = true;
+		Host.Step(1);
+		Assert.True(score.score < points + score.pointsForRefuel);
 
 		// In the centre lane the next stations are passed by.
 		SteerTo(LanePosition.center);
@@ -431,7 +444,11 @@ public class RaceJobTests
 		BootToMenu(prefs);
 		Click("Log in");
 		Assert.True(WaitFor(() => Shows("Log out"), 5f));
-		// Bea challenges the user to beat her score on the City with the truck.
+		// Bea, with tires and the fuel tank, challenges the user to beat her score on the City with
+		// the truck.
+		SaveProfileRequest bea = new SaveProfileRequest(new ProfileData(0, new[] { 0, 1, 2 }, new[] { 0, 1 }, new[] { 1, 3 }, new int[0], new int[0]), "100002");
+		bea.Start();
+		Assert.True(WaitFor(() => bea.finished, 3f));
 		SetChallengeRequest challenge = new SetChallengeRequest("100002", "100001", 100000, 0, 0);
 		challenge.Start();
 		Assert.True(WaitFor(() => challenge.finished && challenge.result != null, 3f));
@@ -441,6 +458,8 @@ public class RaceJobTests
 		Boot(prefs, "challenge=" + challenge.result);
 		Assert.True(WaitFor(() => Application.loadedLevelName == Scenes.levelScenes[0] && game != null && game.playing, 15f));
 		Assert.Equal(100000, ChallengeManager.activeChallenge.score);
+		// The race runs with her upgrades, not the user's.
+		Assert.Equal(new[] { 1, 3 }, VehicleSelection.selectedUpgrades.ConvertAll(u => u.id));
 		HitTheEdge();
 		Host.RunFor(3.5f);
 		HitTheEdge();
@@ -448,6 +467,101 @@ public class RaceJobTests
 		HitTheEdge();
 		Assert.True(WaitFor(() => Shows("Your challenge result has been posted!") && Shows("Challenge lost"), 8f));
 		Assert.Contains(Host.LogLines, l => l.Contains("[Facebook] Post on the wall of 100002") && l.Contains("could not beat the " + 100000.ToString(Globals.numberFormat) + " points of Bea Allard"));
+		Assert.Empty(Host.Exceptions);
+	}
+
+	[Fact]
+	public void ABoostedOvertakePlaysTheBoostScoreSound()
+	{
+		StartRace(NewPrefsFile());
+		bool boosted = false;
+		RaceEvents.OvertakeHandler onOvertake = (vehicle, time) => boosted |= car.boost.GetBoostDuration() > 1f;
+		RaceEvents.onVehicleOvertaken += onOvertake;
+		try {
+			Host.SetButton("Boost", true);
+			Assert.True(Drive(() => boosted, 30f));
+			Assert.Contains(Camera.main.gameObject.GetComponents<AudioSource>(), s => s.clip.name == "sfx_score_boost" && s.isPlaying);
+		}
+		finally {
+			RaceEvents.onVehicleOvertaken -= onOvertake;
+			Host.SetButton("Boost", false);
+		}
+	}
+
+	[Fact]
+	public void TheCameraKeepsItsFieldOfViewWhileItsScriptFadesOut()
+	{
+		StartRace(NewPrefsFile());
+		float fieldOfView = Camera.main.fieldOfView;
+		Utils.GetComponentWithTag<CameraControl>("CameraSystem").CrossFade(null, 1f);
+		Host.RunFor(0.5f);
+		Assert.Equal(fieldOfView, Camera.main.fieldOfView, 0.01f);
+	}
+
+	[Fact]
+	public void TheTurntableModelsLoadAlsoWhenTheirSceneLoadsAtOnce()
+	{
+		BootToMenu(NewPrefsFile());
+		Click("Play");
+		Assert.True(WaitFor(() => Application.loadedLevelName == "_SelectionScreen", 5f));
+		Utils.GetComponentWithTag<AdditiveObjectLoader>().loadAsync = false;
+		Turntable turntable = Utils.GetComponentWithTag<Turntable>();
+		Assert.True(WaitFor(() => !turntable.isLoading, 2f));
+		Assert.Empty(Host.Exceptions);
+	}
+
+	/// <summary>
+	/// Puts a car of the pool on the road, metres ahead of that one (behind when negative), in
+	/// that lane and at that speed, as the traffic manager spawns one.
+	/// </summary>
+	static CarRoadNavigation PlaceCar(TrafficManager traffic, CarRoadNavigation beside, float metres, LanePosition lane, float speed)
+	{
+		CarRoadNavigation other = traffic.carsInPool[0];
+		traffic.carsInPool.Remove(other);
+		traffic.carsOnRoad.Add(other);
+		other.Initialize(beside.currentSegment, beside.segmentProgress + metres / beside.currentSegment.curveLength, lane, speed, speed);
+		return other;
+	}
+
+	[Fact]
+	public void AnAICarLeansOnACarBehindOvertakesASlowerOneAndStopsWhenBlockedAhead()
+	{
+		StartRace(NewPrefsFile());
+		TrafficManager traffic = Utils.GetComponentWithTag<TrafficManager>();
+		CarRoadNavigation ai = traffic.carsOnRoad.Find(c => c != car);
+		Assert.True(WaitFor(() => car.roadSpeed > 20f && ai.segmentProgress > 0.2f && ai.segmentProgress < 0.6f, 15f));
+
+		// A car close behind sets its speed; once that car has gone it cruises at its own speed again.
+		float cruise = ai.speedControl.possibleSpeed;
+		CarRoadNavigation behind = PlaceCar(traffic, ai, -8f, ai.currentLane, ai.roadSpeed);
+		Host.Step(3);
+		Assert.NotEqual(cruise, ai.speedControl.possibleSpeed);
+		// The cars behind it run down to the rearmost, the player.
+		List<CarRoadNavigation> cars = new List<CarRoadNavigation>();
+		traffic.GetPreviousCarsInRange(cars, ai, 400f);
+		Assert.Equal(new[] { behind, car }, cars);
+		traffic.Retire(behind);
+		Host.Step(2);
+		Assert.Equal(cruise, ai.speedControl.possibleSpeed);
+
+		// Behind a slower car it signals to change lanes; placed on the road again it holds no
+		// lane it was changing to.
+		CarRoadNavigation slower = PlaceCar(traffic, ai, 10f, ai.currentLane, ai.roadSpeed - 5f);
+		Assert.True(WaitFor(() => ai.desiredLane != LanePosition.none, 1f));
+		ai.carInput.ActivateInput();
+		Assert.Equal(LanePosition.none, ai.desiredLane);
+		traffic.Retire(slower);
+
+		// With cars ahead in both other lanes it stops while they are there.
+		foreach (LanePosition lane in lanesByPreference) {
+			if (lane != ai.currentLane) {
+				PlaceCar(traffic, ai, 8f, lane, ai.roadSpeed);
+			}
+		}
+		for (int i = 0; i < 4; i++) {
+			Host.Step(1);
+			Assert.Equal(0f, ai.input.throttle);
+		}
 		Assert.Empty(Host.Exceptions);
 	}
 
