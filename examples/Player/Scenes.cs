@@ -48,7 +48,7 @@ public static partial class Scenes
 	/// <summary>
 	/// Missing art: a blank texture with the asset's name.
 	/// </summary>
-	static Texture2D Placeholder(string name)
+	public static Texture2D Placeholder(string name)
 	{
 		Texture2D texture = new Texture2D(1, 1, TextureFormat.ARGB32, false);
 		texture.name = name;

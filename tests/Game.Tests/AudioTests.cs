@@ -30,11 +30,10 @@ public class AudioTests
 	/// </summary>
 	static void AddManagedAudio(params AudioElement[] clips)
 	{
-		GameObject go = new GameObject("Audio");
-		go.tag = "ManagedAudio";
-		go.active = false;
-		go.AddComponent<ManagedAudio>().audioClips = new List<AudioElement>(clips);
-		go.active = true;
+		Add<ManagedAudio>("Audio", audio => {
+			audio.gameObject.tag = "ManagedAudio";
+			audio.audioClips = new List<AudioElement>(clips);
+		});
 	}
 
 	[Fact]

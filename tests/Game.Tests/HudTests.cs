@@ -1,4 +1,3 @@
-using System;
 using UnityEngine;
 using UnityHost;
 using Xunit;
@@ -13,26 +12,6 @@ public class HudTests
 	public HudTests()
 	{
 		NewProcess(NewPrefsFile());
-	}
-
-	static Texture2D Texture(string name)
-	{
-		Texture2D texture = new Texture2D(1, 1, TextureFormat.ARGB32, false);
-		texture.name = name;
-		return texture;
-	}
-
-	/// <summary>
-	/// Adds the component with its inspector values set before its Awake.
-	/// </summary>
-	static T Add<T>(string name, Action<T> inspector) where T : Component
-	{
-		GameObject go = new GameObject(name);
-		go.active = false;
-		T component = go.AddComponent<T>();
-		inspector(component);
-		go.active = true;
-		return component;
 	}
 
 	[Fact]
@@ -65,7 +44,7 @@ public class HudTests
 	public void ACountdownWithTwoSoundsCountsDownToOne()
 	{
 		CountDownMessage countDown = Add<CountDownMessage>("Start", c => {
-			c.fontSheet = Texture("hud_digits");
+			c.fontSheet = Scenes.Placeholder("hud_digits");
 			c.horCount = 4;
 			c.verCount = 4;
 			c.element_number = "HUD_COUNTDOWN";
@@ -84,15 +63,15 @@ public class HudTests
 		HUDImageMessage image = new GameObject("speedup").AddComponent<HUDImageMessage>();
 		image.startLocalAlpha = 0f;
 		image.sound_activate = "message";
-		image.atlas = Texture("hud_atlas");
+		image.atlas = Scenes.Placeholder("hud_atlas");
 		image.atlasBinding = "message_speedup";
 		image.locationSettings = new HUDIcon.RectangleSettings();
 		image.locationSettings.element2DName = "HUD_MESSAGE";
 		AchievementMessage achievement = new GameObject("ach_fuel").AddComponent<AchievementMessage>();
 		achievement.startLocalAlpha = 0f;
 		achievement.sound_activate = "achievement";
-		achievement.lineOne = Texture("ach_fuel_line_1");
-		achievement.lineTwo = Texture("ach_fuel_line_2");
+		achievement.lineOne = Scenes.Placeholder("ach_fuel_line_1");
+		achievement.lineTwo = Scenes.Placeholder("ach_fuel_line_2");
 		achievement.elem_lineOne = "HUD_ACHIEVEMENT_LINE_1";
 		achievement.elem_lineTwo = "HUD_ACHIEVEMENT_LINE_2";
 		Host.Step(2);
@@ -116,7 +95,7 @@ public class HudTests
 		layer.HUDCamera = hudCamera.AddComponent<Camera>();
 		layer.HUDTransform = hudCamera.transform;
 		HUDIcon icon = new GameObject("Icon").AddComponent<HUDIcon>();
-		icon.texture = Texture("icon");
+		icon.texture = Scenes.Placeholder("icon");
 		icon.rectangleSettings.rect = new Rect(100, 100, 200, 100);
 		icon.cutoffSettings.bottom = 0.25f;
 		Host.Step(2);
@@ -135,7 +114,7 @@ public class HudTests
 		go.AddComponent<ButtonManager>();
 		ButtonManagerTests.CountingButton button = new GameObject("Pause").AddComponent<ButtonManagerTests.CountingButton>();
 		button.element2D = "HUD_PAUSE";
-		button.icon = Texture("hud_pause");
+		button.icon = Scenes.Placeholder("hud_pause");
 		// Disabled in the inspector, enabled by another script before the button's Start.
 		button._disabled = true;
 		button.disabled = false;

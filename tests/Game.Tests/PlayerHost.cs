@@ -59,6 +59,19 @@ static class PlayerHost
 	}
 
 	/// <summary>
+	/// Adds the component with its inspector values set before its Awake.
+	/// </summary>
+	public static T Add<T>(string name, Action<T> inspector) where T : Component
+	{
+		GameObject go = new GameObject(name);
+		go.active = false;
+		T component = go.AddComponent<T>();
+		inspector(component);
+		go.active = true;
+		return component;
+	}
+
+	/// <summary>
 	/// A fresh engine and fresh static state, with the player's settings, before any scene loads.
 	/// </summary>
 	public static void NewProcess(string prefsFile)
