@@ -45,8 +45,8 @@ public class LevelLoading : MonoBehaviour {
 	}
 
 	private IEnumerator Start () {
-		// Zero keeps the screen from dimming while the level loads.
-		Screen.sleepTimeout = 0;
+		// Minus one, the never-sleep value, keeps the screen from dimming while the level loads.
+		Screen.sleepTimeout = -1;
 		translator = Localization.GetTranslator(localizationSubject);
 
 		// Both waits must finish before the first hint is translated, since SwitchHint and OnGUI
