@@ -196,7 +196,7 @@ public class Game : MonoBehaviour
         // The handler is never removed, so the handler list grows if Initialize runs again.
         speedLevelControl.nextLevel += playerSound.PlayThrottleSound;
 
-        playerSpinner = playerCar.GetComponentInChildren<CarSpinner>() as CarSpinner;
+        playerSpinner = playerCar.GetComponentInChildren<CarSpinner>();
 
         // initialize traffic manager
         yield return trafficManager.WaitUntilReady();
