@@ -54,8 +54,8 @@ public class ParameterGetter : MonoBehaviour {
 	/// a repeated key throws from Dictionary.Add, also across calls.
 	/// </summary>
 	public void ReceiveParameters(string query) {
-		var encoded = WWW.UnEscapeURL(query);
-		var delimited = encoded.Split('&');
+		var decoded = WWW.UnEscapeURL(query);
+		var delimited = decoded.Split('&');
 
 		foreach (string p in delimited) {
 			var pair = p.Split('=');
