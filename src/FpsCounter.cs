@@ -52,8 +52,7 @@ public class FpsCounter : MonoBehaviour
 		{
 			// The readout refreshes every displayUpdateInterval seconds while samples are taken
 			// every frame.
-			string newText = GetFps() + " fps";
-			text.text = newText;
+			text.text = GetFps() + " fps";
 
 			yield return new WaitForSeconds(displayUpdateInterval);
 		}
@@ -62,9 +61,9 @@ public class FpsCounter : MonoBehaviour
 	string GetFps()
 	{
 		float newFps = 0;
-		foreach(float frames in fps)
+		foreach(float rate in fps)
 		{
-			newFps += frames;
+			newFps += rate;
 		}
 		// Divides by the full buffer size, so until it fills the average reads low, e.g. 3 samples
 		// of 60 with 10 steps shows 18.0.
@@ -73,9 +72,9 @@ public class FpsCounter : MonoBehaviour
 		return newFps.ToString("0.0");
 	}
 
-	void StoreFps(float frames)
+	void StoreFps(float rate)
 	{
-		fps[fpsIndex] = frames;
+		fps[fpsIndex] = rate;
 		fpsIndex ++;
 		fpsIndex %= smoothingSteps;
 	}
