@@ -24,22 +24,22 @@ public class Support {
 	}
 
 	static byte[] GetCrypt(byte[] bytes, Encryption e) {
-		byte[] runtimeMD5 = null;
+		byte[] hash = null;
 		switch (e) {
 			case Encryption.MD5:
 				if (md5 == null) {
 					md5 = MD5.Create();
 				}
-				runtimeMD5 = md5.ComputeHash(bytes);
+				hash = md5.ComputeHash(bytes);
 				break;
 			case Encryption.SHA256:
 				if (sha == null) {
 					sha = new SHA256Managed();
 				}
-				runtimeMD5 = sha.ComputeHash(bytes);
+				hash = sha.ComputeHash(bytes);
 				break;
 		}
-		return runtimeMD5;
+		return hash;
 	}
 
 	public static string GetHash(string data) {
@@ -56,10 +56,10 @@ public class Support {
 		var sb = new StringBuilder();
 		sb.Append(data);
 		sb.Append(hashKey);
-		var runtimeMD5 = GetCrypt(Encoding.Default.GetBytes(sb.ToString()), e);
+		var hash = GetCrypt(Encoding.Default.GetBytes(sb.ToString()), e);
 		sb.Length = 0;
-		for (int i = 0; i < runtimeMD5.Length; i++) {
-			sb.Append(runtimeMD5[i].ToString("x2"));
+		for (int i = 0; i < hash.Length; i++) {
+			sb.Append(hash[i].ToString("x2"));
 		}
 		return sb.ToString();
 	}
