@@ -92,9 +92,9 @@ public class HighscoreRequest : WWWRequest<List<ScoreEntry>>
 
 		try
 		{
-			Hashtable arr = (Hashtable)JSON.JsonDecode(message);
+			Hashtable dataTable = (Hashtable)JSON.JsonDecode(message);
 
-			Hashtable scoreTable = (Hashtable)arr["highscores"];
+			Hashtable scoreTable = (Hashtable)dataTable["highscores"];
 			ArrayList scoreList = scoreTable["scores"] as ArrayList;
 
 			foreach(object score in scoreList)

@@ -44,9 +44,9 @@ public class PrefsRequest : WWWRequest<string>
 
 		try
 		{
-			Hashtable arr = (Hashtable)JSON.JsonDecode(message);
+			Hashtable dataTable = (Hashtable)JSON.JsonDecode(message);
 			// A missing "prefs" key or a bad reply gives an empty string, not null.
-			prefs = arr["prefs"].ToString();
+			prefs = dataTable["prefs"].ToString();
 		}
 		catch(System.Exception)
 		{
