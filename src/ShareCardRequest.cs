@@ -16,7 +16,7 @@ public class ShareCardRequest : WWWRequest< string > {
     
     protected override WWW CreateRequest() {
         string address = string.Format( "{0}src/connect.php", Support.absoluteAddress );
-        string signature = string.Format( "{0}{1}{2}", uid, recipient, cardId );
+        string clear = string.Format( "{0}{1}{2}", uid, recipient, cardId );
 
         WWWForm form = new WWWForm();
         form.AddField( "action", "set" );
@@ -24,7 +24,7 @@ public class ShareCardRequest : WWWRequest< string > {
         form.AddField( "uid", uid );
         form.AddField( "recipient", recipient );
         form.AddField( "cards", cardId );
-        form.AddField( "signature", Support.GetHash( signature ) );
+        form.AddField( "signature", Support.GetHash( clear ) );
         form.AddField( "v", SaveRequest.SAVE_VERSION );
 
         return new WWW( address, form );
