@@ -76,9 +76,8 @@ public class Translator {
 	/// place only if the exception is caught upstream.
 	/// </summary>
 	public void LoadDictionary(string text, string name) {
-		object tmp = Parse(text);
-		if (tmp != null) {
-			Hashtable ht = (Hashtable)tmp;
+		Hashtable ht = Parse(text);
+		if (ht != null) {
 			dictionary = MakeDictionary((Hashtable)ht["dictionary"]);
 			_language = (string)ht["language"];
 			_subject = (string)ht["subject"];
