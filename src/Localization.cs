@@ -140,12 +140,12 @@ public class Localization : Initializer {
 				AssetBundle ab = www.assetBundle;
 				if (ab != null) {
 					cleanupList.Add(ab);
-					Object go = ab.mainAsset;
-					if (go != null) {
-						t.font = (Font)go;
+					Object asset = ab.mainAsset;
+					if (asset != null) {
+						t.font = (Font)asset;
 						string fontname = t.fontName;
-						fonts.Add(fontname, (Font)go);
-						DontDestroyOnLoad(go);
+						fonts.Add(fontname, (Font)asset);
+						DontDestroyOnLoad(asset);
 					}
 					else {
 						Debug.Log("Couldn't load resource");
