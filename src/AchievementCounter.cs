@@ -157,7 +157,7 @@ public class AchievementCounter : MonoBehaviour {
         }
         
         public IEnumerator<Achievement> GetEnumerator() {
-            return (IEnumerator<Achievement>)achievements.GetEnumerator();
+            return achievements.GetEnumerator();
         }
 
         public void SortAchievments() {
