@@ -409,9 +409,9 @@ public class TrafficManager : MonoBehaviour
 		return carsOnRoad[carsOnRoad.Count - 1];
 	}
 
-	public CarRoadNavigation GetNextCar(CarRoadNavigation carona)
+	public CarRoadNavigation GetNextCar(CarRoadNavigation car)
 	{
-		int rankIndex = carona.rank;
+		int rankIndex = car.rank;
 		// Returns null for the last index: the front-most car has no next car.
 		if(rankIndex >= carsOnRoad.Count - 1 || rankIndex < 0)
 		{
@@ -422,9 +422,9 @@ public class TrafficManager : MonoBehaviour
 		return carsOnRoad[rankIndex];	
 	}
 
-	public CarRoadNavigation GetPreviousCar(CarRoadNavigation carona)
+	public CarRoadNavigation GetPreviousCar(CarRoadNavigation car)
 	{
-		int rankIndex = carona.rank;
+		int rankIndex = car.rank;
 		if(rankIndex <= 0 || rankIndex >= carsOnRoad.Count)
 		{
 			return null;
@@ -434,14 +434,14 @@ public class TrafficManager : MonoBehaviour
 		return carsOnRoad[rankIndex];	
 	}
 
-	public void GetNextCarsInRange(List<CarRoadNavigation> list, CarRoadNavigation carona, float distance)
+	public void GetNextCarsInRange(List<CarRoadNavigation> list, CarRoadNavigation car, float distance)
 	{
 		list.Clear();
-		if(carona == null)
+		if(car == null)
 		{
 			return;
 		} 
-		int rankIndex = carona.rank;
+		int rankIndex = car.rank;
 		if(rankIndex == (carsOnRoad.Count - 1) || rankIndex < 0)
 		{
 			return;
@@ -451,7 +451,7 @@ public class TrafficManager : MonoBehaviour
 		for(int j = rankIndex; j < carsOnRoad.Count; j++)
 		{
 			CarRoadNavigation nav = carsOnRoad[j];
-			float sqrDist = Vector3.SqrMagnitude(carona.position - nav.position);
+			float sqrDist = Vector3.SqrMagnitude(car.position - nav.position);
 			if(sqrDist < Mathf.Pow(distance, 2))
 			{
 				list.Add(nav);
@@ -459,14 +459,14 @@ public class TrafficManager : MonoBehaviour
 		}
 	}
 
-	public void GetPreviousCarsInRange(List<CarRoadNavigation> list, CarRoadNavigation carona, float distance)
+	public void GetPreviousCarsInRange(List<CarRoadNavigation> list, CarRoadNavigation car, float distance)
 	{
 		list.Clear();
-		if(carona == null)
+		if(car == null)
 		{
 			return;
 		} 
-		int rankIndex = carona.rank;
+		int rankIndex = car.rank;
 		if(rankIndex <= 0)
 		{
 			return;
@@ -480,7 +480,7 @@ public class TrafficManager : MonoBehaviour
 				continue;
 			
 			CarRoadNavigation nav = carsOnRoad[j];
-			float sqrDist = Vector3.SqrMagnitude(carona.position - nav.position);
+			float sqrDist = Vector3.SqrMagnitude(car.position - nav.position);
 			if(sqrDist < Mathf.Pow(distance, 2))
 			{
 				list.Add(nav);
@@ -513,15 +513,15 @@ public class TrafficManager : MonoBehaviour
 		return null;
 	}
 
-	public CarRoadNavigation GetNextCarInLane(CarRoadNavigation carona, LanePosition lane)
+	public CarRoadNavigation GetNextCarInLane(CarRoadNavigation car, LanePosition lane)
 	{
-		return GetNextCarInLane(carona, lane, 0f);
+		return GetNextCarInLane(car, lane, 0f);
     }
 
-	public CarRoadNavigation GetNextCarInLane(CarRoadNavigation carona, LanePosition lane, float distance)
+	public CarRoadNavigation GetNextCarInLane(CarRoadNavigation car, LanePosition lane, float distance)
     {
         float throwaway;
-        return GetNextCarInLane(carona, lane, distance, out throwaway);
+        return GetNextCarInLane(car, lane, distance, out throwaway);
     }
 
 	/// <summary>
@@ -529,11 +529,11 @@ public class TrafficManager : MonoBehaviour
 	/// is out of range instead of looking further. The out value stays -1 unless a car in range is
 	/// found.
 	/// </summary>
-	public CarRoadNavigation GetNextCarInLane(CarRoadNavigation carona, LanePosition lane, float distance, out float actualDistanceSqr)
+	public CarRoadNavigation GetNextCarInLane(CarRoadNavigation car, LanePosition lane, float distance, out float actualDistanceSqr)
 	{
         actualDistanceSqr = -1f;
 
-		int rankIndex = carona.rank;
+		int rankIndex = car.rank;
 		if(rankIndex == carsOnRoad.Count - 1 || rankIndex < 0)
 		{
 			return null;
@@ -547,7 +547,7 @@ public class TrafficManager : MonoBehaviour
 			{
 				if(distance > 0)
 				{
-					float sqrDist = Vector3.SqrMagnitude(carona.position - nav.position);
+					float sqrDist = Vector3.SqrMagnitude(car.position - nav.position);
 					if(sqrDist < distance * distance)
 					{
                         actualDistanceSqr = sqrDist;
@@ -561,22 +561,22 @@ public class TrafficManager : MonoBehaviour
 		return null;
 	}
 
-    public CarRoadNavigation GetPreviousCarInLane(CarRoadNavigation carona, LanePosition lane)
+    public CarRoadNavigation GetPreviousCarInLane(CarRoadNavigation car, LanePosition lane)
     {
-        return GetPreviousCarInLane(carona, lane, 0f);
+        return GetPreviousCarInLane(car, lane, 0f);
     }
 
-    public CarRoadNavigation GetPreviousCarInLane(CarRoadNavigation carona, LanePosition lane, float distance)
+    public CarRoadNavigation GetPreviousCarInLane(CarRoadNavigation car, LanePosition lane, float distance)
     {
         float throwaway;
-        return GetPreviousCarInLane(carona, lane, distance, out throwaway);
+        return GetPreviousCarInLane(car, lane, distance, out throwaway);
     }
 
-	public CarRoadNavigation GetPreviousCarInLane(CarRoadNavigation carona, LanePosition lane, float distance, out float actualDistanceSqr)
+	public CarRoadNavigation GetPreviousCarInLane(CarRoadNavigation car, LanePosition lane, float distance, out float actualDistanceSqr)
 	{
         actualDistanceSqr = -1f;
 
-		int rankIndex = carona.rank;
+		int rankIndex = car.rank;
 		if(rankIndex <= 0)
 		{
 			return null;
@@ -593,7 +593,7 @@ public class TrafficManager : MonoBehaviour
 			{
 				if(distance > 0)
 				{
-					float sqrDist = Vector3.SqrMagnitude(carona.position - nav.position);
+					float sqrDist = Vector3.SqrMagnitude(car.position - nav.position);
 					if(sqrDist < distance * distance)
 					{
                         actualDistanceSqr = sqrDist;
