@@ -320,7 +320,7 @@ public class CarRoadNavigation : WorldObject
             t -= 1;
             // Leftover t is turned back into distance so the overshoot carries into the next
             // segment at its own length.
-            float newT = currentSegment.curveLength * t;
+            float overshoot = currentSegment.curveLength * t;
 
             RoadSegment newSegment = currentSegment.nextSegment;
             if (newSegment == null)
@@ -341,12 +341,12 @@ public class CarRoadNavigation : WorldObject
                 }
             }
 
-            t = newT / newSegment.curveLength;
+            t = overshoot / newSegment.curveLength;
             currentSegment = newSegment;
         }
         else if (t < 0 && roadSpeed < 0)
         {
-            float newT = Mathf.Abs(currentSegment.curveLength * t);
+            float overshoot = Mathf.Abs(currentSegment.curveLength * t);
 
             RoadSegment newSegment = currentSegment.previousSegment;
             if (newSegment == null)
@@ -356,7 +356,7 @@ public class CarRoadNavigation : WorldObject
             }
             else
             {
-                t = 1 - (newT / newSegment.curveLength);
+                t = 1 - (overshoot / newSegment.curveLength);
                 currentSegment = newSegment;
             }
         }
@@ -375,20 +375,20 @@ public class CarRoadNavigation : WorldObject
             }
         }
 
-        Vector3 newPosition = targetSegment.GetForward(steerInCorner ? targetT : t);
+        Vector3 segmentForward = targetSegment.GetForward(steerInCorner ? targetT : t);
 
         // Reversing flips the facing so the sideways axis and rotation match the direction of
         // travel.
-        forward = roadSpeed < 0 ? (newPosition * -1) : newPosition;
+        forward = roadSpeed < 0 ? (segmentForward * -1) : segmentForward;
 
         trans.rotation = Quaternion.LookRotation(forward, Vector3.up);
         // Sideways movement scales with road speed, so a stopped car cannot change lanes.
         laneOffset += sidewaysSpeed * (roadSpeed * steeringSpeedContribution) * Time.deltaTime;
         // Up cross forward gives the road's right-hand side, so positive laneOffset is to the
         // right of travel.
-        Vector3 centerPosition = Vector3.Cross(Vector3.up, forward).normalized * laneOffset;
+        Vector3 sideOffset = Vector3.Cross(Vector3.up, forward).normalized * laneOffset;
         _currentLane = RoadLanes.GetLaneForPosition(laneOffset);
-        return this.centerPosition + centerPosition;
+        return this.centerPosition + sideOffset;
     }
 
     public void Retire()
