@@ -77,8 +77,8 @@ public class SegmentPool : MonoBehaviour {
         foreach( SpecialSegmentType type in specialSegments ) {
             List< RoadSegment > specialSegs = new List< RoadSegment >();
 
-            foreach( GameObject planet in type.prefabs ) {
-                GameObject specialObj = (GameObject)Instantiate( planet );
+            foreach( GameObject prefab in type.prefabs ) {
+                GameObject specialObj = (GameObject)Instantiate( prefab );
                 RoadSegment specialSeg = specialObj.GetComponent< RoadSegment >();
                 specialSeg.transform.parent = specialParent;
 
@@ -100,11 +100,11 @@ public class SegmentPool : MonoBehaviour {
     }
 
     private Transform CreateHolderGameobject(string name) {
-        GameObject x = new GameObject( name ){
+        GameObject holder = new GameObject( name ){
             transform = { parent = this.transform}
         };
 
-        return x.transform;
+        return holder.transform;
     }
 
     private RoadSegment GetStartingSegment(){
@@ -151,21 +151,21 @@ public class SegmentPool : MonoBehaviour {
             throw new Exception( "We have run out of segments in the pool, add more segments to the pool or reduce the active segments count" );
         }
 
-        RoadSegment sec = null;
+        RoadSegment segment = null;
 
         List< SegmentType > availableTypes = segments.ToList();
-        while( sec == null ) {
+        while( segment == null ) {
             SegmentType randomType = GetRandomSegmentType( availableTypes.ToArray() );
-            sec = GetSegmentFromPool( randomType );
+            segment = GetSegmentFromPool( randomType );
             availableTypes.Remove( randomType );
         }
 
-        pool.Remove( sec );
+        pool.Remove( segment );
 
-        sec.transform.parent = activeParent;
-        sec.visible = true;
+        segment.transform.parent = activeParent;
+        segment.visible = true;
 
-        return sec;
+        return segment;
     }
 
     private SegmentType GetRandomSegmentType(SegmentType[] segmentTypes) {
