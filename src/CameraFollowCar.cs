@@ -121,10 +121,9 @@ public class CameraFollowCar : CameraScript
 		// Quality and the camera control are read only once the level is ready.
 		yield return LevelInitialization.WaitUntilReady();
 		QualityPreset setting = quality.quality;
-		CameraSetting[] array = overrideSettings;
 		// With no matching preset, the inspector values stay. If several entries match, the last
 		// one wins.
-		foreach (CameraSetting camSettings in array)
+		foreach (CameraSetting camSettings in overrideSettings)
 		{
 			if (camSettings.quality == setting)
 			{
