@@ -37,10 +37,10 @@ public class CameraFixedOffset : TargetedCameraScript
 		pos = position;
 		forward = Vector3.zero;
 		// Vector3.Lerp clamps the fraction to 0..1. At 0.5 the defaults give (-14, 5.5, 0).
-		Vector3 vector = Vector3.Lerp(minOffsetToTarget, maxOffsetToTarget, distanceFraction);
-		forward -= vector.x * camTarget.right;
-		forward -= vector.y * Vector3.up;
-		forward -= vector.z * camTarget.forward;
+		Vector3 offset = Vector3.Lerp(minOffsetToTarget, maxOffsetToTarget, distanceFraction);
+		forward -= offset.x * camTarget.right;
+		forward -= offset.y * Vector3.up;
+		forward -= offset.z * camTarget.forward;
 		// This puts pos at the target plus x along the target's right, y along world up and z
 		// along its forward.
 		pos -= forward;

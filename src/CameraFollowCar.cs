@@ -147,14 +147,14 @@ public class CameraFollowCar : CameraScript
 			pos = centerPosition - Utils.FlattenY(carToFollow.forward.normalized) * followDistance;
 			// The height is absolute world Y, not relative to the car.
 			pos.y = cameraHeight;
-			Vector3 vector = centerPosition + Vector3.up * heightOffset;
+			Vector3 lookTarget = centerPosition + Vector3.up * heightOffset;
 			if (lookToPlayer)
 			{
 				// Only x shifts: steeringLook 0 aims at the center, and 1 aims at the car's
 				// position.
-				vector.x = Mathf.Lerp(vector.x, carToFollow.position.x, steeringLook);
+				lookTarget.x = Mathf.Lerp(lookTarget.x, carToFollow.position.x, steeringLook);
 			}
-			forward = vector - pos;
+			forward = lookTarget - pos;
 			up = Vector3.up;
 		}
 	}
