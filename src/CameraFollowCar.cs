@@ -103,7 +103,7 @@ public class CameraFollowCar : CameraScript
 		float orgFollowDistance = followDistance;
 		float orgCameraHeight = cameraHeight;
 		float orgHeightOffset = heightOffset;
-		while ((bool)t)
+		while (t)
 		{
 			followDistance = Mathf.Lerp(orgFollowDistance, settings.followDistance, t.progress);
 			cameraHeight = Mathf.Lerp(orgCameraHeight, settings.cameraHeight, t.progress);

@@ -33,7 +33,7 @@ public class CameraFollowSpline : TargetedCameraScript
 		// Resetting to 0 makes each start replay the curve from its beginning.
 		time = 0f;
 		Timer timer = new Timer(duration);
-		while ((bool)timer)
+		while (timer)
 		{
 			float ease = timer.progress;
 			// Easing types not listed keep linear progress.

@@ -74,7 +74,7 @@ public class CameraLayer
 			float progress = (easing != null) ? easing.Ease(timer.progress) : timer.progress;
 			blend = Mathf.Lerp(startBlend, 1f, progress);
 			weight = Mathf.Lerp(startWeight, endWeight, progress);
-			if (!(bool)timer)
+			if (!timer)
 			{
 				EndFade();
 				yield break;
