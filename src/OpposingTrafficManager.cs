@@ -186,21 +186,21 @@ public class OpposingTrafficManager : MonoBehaviour
 		RoadSegment segment = lastCar.currentSegment;
 		float segmentProg = 0;
 		float prog = lastCar.segmentProgress;
-		float f = distToLastCar;
+		float distanceLeft = distToLastCar;
 			
-		while(f > 0)
+		while(distanceLeft > 0)
 		{
 			float dif = 1f - prog;
 			// Road length left on this segment from the current progress.
 			float curveDist = segment.curveLength * dif;
-			if(curveDist > f)
+			if(curveDist > distanceLeft)
 			{
-				curveDist = f;
+				curveDist = distanceLeft;
 			}
-			f -= curveDist;
+			distanceLeft -= curveDist;
 			segmentProg = prog + curveDist / segment.curveLength;
 			prog = 0;
-			if(f > 0)
+			if(distanceLeft > 0)
 			{
 				RoadSegment newSeg = segment.nextSegment;
 				if(newSeg == null)
