@@ -118,9 +118,9 @@ public class SupportImageEffects : MonoBehaviour
 
 		foreach(char c in unityVersion)
 		{
-			int num;
+			int digit;
 
-			if(int.TryParse(c.ToString(), out num))
+			if(int.TryParse(c.ToString(), out digit))
 			{
 				s += c;
 			}
