@@ -27,7 +27,7 @@ public class LevelInitialization : MonoBehaviour {
 				yield return StartCoroutine(init.Initialize());
 				yield return null;
 			}
-			internalProgress += 1f/(float)initializers.Count;
+			internalProgress += 1f/initializers.Count;
 		}
 		ready = true;
 	}
