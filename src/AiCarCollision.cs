@@ -66,12 +66,12 @@ public class AiCarCollision : CarCollision {
 
     private void DoCarCollision() {
         // Direction from the collidee towards this car, in world space.
-        Vector3 collisionPoint = (car.position - collidee.position).normalized;
+        Vector3 collisionDir = (car.position - collidee.position).normalized;
 
         // the sixze of the collision in sideway and forward direction of car's 
         // coordinate system
-        float collisionDirKartRight = Vector3.Dot(collisionPoint, transform.right);
-        float collisionDirKartFwd = Vector3.Dot(collisionPoint, transform.forward);
+        float collisionDirKartRight = Vector3.Dot(collisionDir, transform.right);
+        float collisionDirKartFwd = Vector3.Dot(collisionDir, transform.forward);
 
         // Speeds are shared half half.
         float speedDiffX = collisionDirKartRight * carCollisionImpact;
