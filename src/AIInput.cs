@@ -83,8 +83,8 @@ public class AIInput : CarInput {
 	IEnumerator SetFinalSpeed() {
 		while (true) {
 			// Compared against the squared range to avoid a square root: 75 becomes 5625.
-			float dist = Mathf.Abs((car.position - playerCar.position).sqrMagnitude);
-			if (dist < setFinalSpeedDist * setFinalSpeedDist) {
+			float distSqr = Mathf.Abs((car.position - playerCar.position).sqrMagnitude);
+			if (distSqr < setFinalSpeedDist * setFinalSpeedDist) {
 				break;
 			}
 			yield return null;
