@@ -100,14 +100,14 @@ public class CameraFollowCar : CameraScript
 		Timer t = new Timer(settings.time);
 		// The fade starts from the current values, so an interrupted fade carries on from where it
 		// stopped.
-		float orgFollowDistance = followDistance;
-		float orgCameraHeight = cameraHeight;
-		float orgHeightOffset = heightOffset;
+		float startFollowDistance = followDistance;
+		float startCameraHeight = cameraHeight;
+		float startHeightOffset = heightOffset;
 		while (t)
 		{
-			followDistance = Mathf.Lerp(orgFollowDistance, settings.followDistance, t.progress);
-			cameraHeight = Mathf.Lerp(orgCameraHeight, settings.cameraHeight, t.progress);
-			heightOffset = Mathf.Lerp(orgHeightOffset, settings.heightOffset, t.progress);
+			followDistance = Mathf.Lerp(startFollowDistance, settings.followDistance, t.progress);
+			cameraHeight = Mathf.Lerp(startCameraHeight, settings.cameraHeight, t.progress);
+			heightOffset = Mathf.Lerp(startHeightOffset, settings.heightOffset, t.progress);
 			yield return null;
 		}
 		// Snap to the targets in case the last frame's progress was below 1.
