@@ -69,7 +69,7 @@ public class ManagedClip : EnableCallbacks, ManagedAudioSet {
 
 	private AudioClip _clip;
 
-	private Channel _id;
+	private Channel _channel;
 
 	private ManagedClip() {
 	}
@@ -103,10 +103,10 @@ public class ManagedClip : EnableCallbacks, ManagedAudioSet {
 
 	public Channel channel {
 		get {
-			return _id;
+			return _channel;
 		}
 		set {
-			_id = value;
+			_channel = value;
 		}
 	}
 
