@@ -180,14 +180,14 @@ public class ManagedClip : EnableCallbacks, ManagedAudioSet {
 	/// its continuous flag.
 	/// </summary>
 	private void CleanSources() {
-		List<AudioSource> newSources = new List<AudioSource>();
+		List<AudioSource> destroyedSources = new List<AudioSource>();
 		foreach(AudioSource src in sources) {
 			if (!src) {
-				newSources.Add(src);
+				destroyedSources.Add(src);
 			}
 		}
 
-		foreach(AudioSource src in newSources) {
+		foreach(AudioSource src in destroyedSources) {
 			int index = sources.IndexOf(src);
 			sources.RemoveAt(index);
 			continuous.RemoveAt(index);
