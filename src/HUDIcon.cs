@@ -756,24 +756,24 @@ public class HUDIcon:MonoBehaviour
 		    stretching == ContentStretch.fitWidthRightAligned ||
 		    stretching == ContentStretch.fitWidthCenterAligned)
 		{
-			float oldWidth = 0.0f;
-			float width = 0.0f;
+			float sourceHeight = 0.0f;
+			float sourceWidth = 0.0f;
 			if (useAtlas)
 			{
 				Rect atlasRect = atlasMapper.GetRect();
-				oldWidth = atlasRect.height * texture.height;
-				width = atlasRect.width * texture.width;
+				sourceHeight = atlasRect.height * texture.height;
+				sourceWidth = atlasRect.width * texture.width;
 			}
 			else
 			{
-				oldWidth = texture.height;
-				width = texture.width;
+				sourceHeight = texture.height;
+				sourceWidth = texture.width;
 			}
 			// The height ratio scales the source width so the texture keeps its aspect: a 64x32
 			// texture in a rect 100 high gives a ratio of 100/32 = 3.125 and a width of 64 * 3.125
 			// = 200. With an atlas the sub-rect in 0..1 is turned into pixels first.
-			float oldHeight = rect.height / oldWidth;
-			float newWidth = width * oldHeight;
+			float heightRatio = rect.height / sourceHeight;
+			float newWidth = sourceWidth * heightRatio;
 			if (stretching == ContentStretch.fitWidthRightAligned)
 			{
 				rect.x += rect.width - newWidth;
