@@ -90,8 +90,8 @@ public class HUDDial : HUDElement
 	/// </summary>
 	public void SetNeedle(float val)
 	{
-		var dee = Mathf.Lerp(minAngle, maxAngle, val);
-		PlaceNeedle(dee);
+		var angle = Mathf.Lerp(minAngle, maxAngle, val);
+		PlaceNeedle(angle);
 	}
 	
 	private void PlaceNeedle(float angle)
