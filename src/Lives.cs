@@ -72,7 +72,7 @@ public class Lives : HUDElement
 
         List<Rect> checkRects = new List<Rect>();
         // All boxes share one element, so moving that element moves all of them.
-        string elementRect = checkBoxes[0].GetElement2D();
+        string elementName = checkBoxes[0].GetElement2D();
         foreach(HUDCheckbox cb in checkBoxes){
             if(cb.setting)
                 checkRects.Add(cb.GetRect());
@@ -85,12 +85,12 @@ public class Lives : HUDElement
 
         // Shift needed to put the group centre at mid-screen; with width 800 and centre x 300 the
         // element moves 100 right.
-        float newX = Screen.width/2 - center.x;
+        float shiftX = Screen.width/2 - center.x;
 
-        Element2D element2D = Master2D.GetElement2D(elementRect);
+        Element2D element2D = Master2D.GetElement2D(elementName);
 
         Rect tweakedRect = element2D.rect;
-        tweakedRect.x += newX;
+        tweakedRect.x += shiftX;
         element2D.rect = tweakedRect;
     }
 
@@ -101,8 +101,8 @@ public class Lives : HUDElement
         if(checkBoxes == null)
             return;
         
-        foreach(HUDCheckbox hui in checkBoxes){
-            hui.alpha = alpha;
+        foreach(HUDCheckbox checkBox in checkBoxes){
+            checkBox.alpha = alpha;
         }
     }
 }
