@@ -93,7 +93,7 @@ public class LevelSelection : SelectionSubScreen {
 		GUIStyle title = GUIStyles.GetStyle("screen_title");
 		// The shared screen_title style is changed here and restored below so other screens keep
 		// its alignment.
-		TextAnchor ora = title.alignment;
+		TextAnchor originalAlignment = title.alignment;
 		
 		title.alignment = TextAnchor.MiddleRight;
 		GUI.color = FadedColor(Color.black);
@@ -102,12 +102,12 @@ public class LevelSelection : SelectionSubScreen {
 
 		GUI.Label(Master2D.Rectangle("SELECTION_LEVEL_SELECTION_TEXT"), translator.Translate(VehicleSelection.selectedVehicle.name), title);
 		
-		title.alignment = ora;
+		title.alignment = originalAlignment;
 
 		// Index of the last upgrade; the pointer icon goes on that tile only, and nothing is drawn
 		// when the list is empty.
-		int upgradeCount = VehicleSelection.selectedUpgrades.Count - 1;
-		for (int i = 0; i <= upgradeCount; i++) {
+		int lastUpgrade = VehicleSelection.selectedUpgrades.Count - 1;
+		for (int i = 0; i <= lastUpgrade; i++) {
 			UpgradeInfo upgrade = VehicleSelection.selectedUpgrades[i];
 
 			// Tile rects are looked up by index, so the layout must hold one entry per possible
@@ -115,7 +115,7 @@ public class LevelSelection : SelectionSubScreen {
 			GUI.Label(Master2D.Rectangle(string.Format("SELECTION_LEVEL_UPGRADE_{0}", i)), string.Empty, GUIStyles.GetStyle("tile_upgrades"));
 			GUI.DrawTexture(Master2D.Rectangle(string.Format("SELECTION_LEVEL_UPGRADE_IMG_{0}", i)), upgrade.icon, ScaleMode.ScaleAndCrop);
 
-			if (i == upgradeCount) {
+			if (i == lastUpgrade) {
 				GUI.DrawTexture(Master2D.Rectangle(string.Format("SELECTION_LEVEL_UPGRADE_PLUS_{0}", i)), pointerIcon, ScaleMode.ScaleToFit);
 			}
 		}

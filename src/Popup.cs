@@ -73,10 +73,10 @@ public class Popup : GuiScreen {
 		GUI.Label(Master2D.Rectangle("POPUP_TITLE"), title, popupTitleStyle);
 
 		GUIStyle popupTextStyle = GUIStyles.GetStyle("popup_text");
-		TextAnchor ora = popupTextStyle.alignment;
+		TextAnchor originalAlignment = popupTextStyle.alignment;
 		popupTextStyle.alignment = TextAnchor.MiddleCenter;
 		GUI.Label(Master2D.Rectangle("POPUP_TEXT"), text, popupTextStyle);
-		popupTextStyle.alignment = ora;
+		popupTextStyle.alignment = originalAlignment;
 		
 		if (mode != Mode.TEXT_ONLY) {
 			GUIStyle buttonStyle = GUIStyles.GetStyle("button_green");
