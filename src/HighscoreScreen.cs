@@ -79,50 +79,50 @@ public class HighscoreScreen : GuiScreen {
     protected override void DrawGUI() {
         bool prevEnabled = GUI.enabled;
         
-        GUIStyle origStyle = GUIStyles.GetStyle("button_back");
+        GUIStyle style = GUIStyles.GetStyle("button_back");
 
         // Back stays disabled once leaving has begun, so it cannot fire twice.
         GUI.enabled = prevEnabled && !blockAll;
-        if(PelbevikButtonManager.Button(Master2D.Rectangle("INTERFACE_BACK"), translator.Translate("back"), origStyle, ButtonType.BACK)) {
+        if(PelbevikButtonManager.Button(Master2D.Rectangle("INTERFACE_BACK"), translator.Translate("back"), style, ButtonType.BACK)) {
             Back();
         }
         GUI.enabled = prevEnabled;
 
-        origStyle = GUIStyles.GetStyle("screen_title");
+        style = GUIStyles.GetStyle("screen_title");
 
-        GUI.Label(Master2D.Rectangle("LEADERBOARD_TITLE"), translator.Translate("leaderboard_title"), origStyle);
-        GUI.Label(Master2D.Rectangle("LEADERBOARD_RANK"), translator.Translate("leaderboard_rank"), origStyle);
-        GUI.Label(Master2D.Rectangle("LEADERBOARD_USER"), translator.Translate("leaderboard_user"), origStyle);
-        GUI.Label(Master2D.Rectangle("LEADERBOARD_SCORE"), translator.Translate("leaderboard_score"), origStyle);
+        GUI.Label(Master2D.Rectangle("LEADERBOARD_TITLE"), translator.Translate("leaderboard_title"), style);
+        GUI.Label(Master2D.Rectangle("LEADERBOARD_RANK"), translator.Translate("leaderboard_rank"), style);
+        GUI.Label(Master2D.Rectangle("LEADERBOARD_USER"), translator.Translate("leaderboard_user"), style);
+        GUI.Label(Master2D.Rectangle("LEADERBOARD_SCORE"), translator.Translate("leaderboard_score"), style);
 
         Rect r = Master2D.Rectangle("LEADERBOARD_INSET");
-        origStyle = GUIStyles.GetStyle("inset_background");
-        GUI.Label(r, string.Empty, origStyle);
+        style = GUIStyles.GetStyle("inset_background");
+        GUI.Label(r, string.Empty, style);
 
-        origStyle = GUIStyles.GetStyle("inset_border");
-        GUI.Label(r, string.Empty, origStyle);
+        style = GUIStyles.GetStyle("inset_border");
+        GUI.Label(r, string.Empty, style);
 
         Color lc = FadedColor(Globals.lineColor);
         DrawColor(Master2D.Rectangle("LEADERBOARD_TITLE_LINE"), lc);
         DrawColor(Master2D.Rectangle("LEADERBOARD_TABLE_LINE"), lc);
 
-        origStyle = GUIStyles.GetStyle("button_green");
+        style = GUIStyles.GetStyle("button_green");
 
         // Like back, the main menu button stays disabled once leaving has begun.
         GUI.enabled = prevEnabled && !blockAll;
-        if(PelbevikButtonManager.Button(Master2D.Rectangle("LEADERBOARD_MENU"), translator.Translate("_MainMenu"), origStyle, ButtonType.BACK)) {
+        if(PelbevikButtonManager.Button(Master2D.Rectangle("LEADERBOARD_MENU"), translator.Translate("_MainMenu"), style, ButtonType.BACK)) {
             Back();
         }
         GUI.enabled = prevEnabled;
         
-        origStyle = GUIStyles.GetStyle("button_toggle");
+        style = GUIStyles.GetStyle("button_toggle");
 
         // -- Levels -- //
         
         for(int i = 0; i < levelData.levels.Length; i++) {
             LevelInfo info = levelData.levels[i];
             bool isSelected = info.id == selectedLevelId;
-            bool isToggled = PelbevikButtonManager.Toggle(Master2D.Rectangle("LEADERBOARD_LEVEL_" + i), isSelected, translator.Translate(info.name), origStyle);
+            bool isToggled = PelbevikButtonManager.Toggle(Master2D.Rectangle("LEADERBOARD_LEVEL_" + i), isSelected, translator.Translate(info.name), style);
             // Switching is ignored while a load is running; the toggle then snaps back because the
             // selection did not change.
             if(isToggled && !isSelected && leaderboard.status != LeaderBoard.Status.LOADING) {
@@ -134,7 +134,7 @@ public class HighscoreScreen : GuiScreen {
         for(int i = 0; i < vehicleData.vehicles.Length; i++) {
             VehicleInfo info = vehicleData.vehicles[i];
             bool isSelected = info.id == selectedVehicleId;
-            bool isToggled = PelbevikButtonManager.Toggle(Master2D.Rectangle("LEADERBOARD_VEHICLE_" + i), isSelected, translator.Translate(info.name), origStyle);
+            bool isToggled = PelbevikButtonManager.Toggle(Master2D.Rectangle("LEADERBOARD_VEHICLE_" + i), isSelected, translator.Translate(info.name), style);
             if(isToggled && !isSelected && leaderboard.status != LeaderBoard.Status.LOADING) {
                 selectedVehicleId = info.id;
                 GetScores(selectedLevelId, selectedVehicleId, 0);
@@ -143,10 +143,10 @@ public class HighscoreScreen : GuiScreen {
 
 
         
-        origStyle = GUIStyles.GetStyle("button_bright");
+        style = GUIStyles.GetStyle("button_bright");
 
         GUI.enabled = prevEnabled && (leaderboard.hasPrev && !blockRequests);
-        if(PelbevikButtonManager.Button(Master2D.Rectangle("LEADERBOARD_PREV"), translator.Translate("prev"), origStyle)) {
+        if(PelbevikButtonManager.Button(Master2D.Rectangle("LEADERBOARD_PREV"), translator.Translate("prev"), style)) {
             // first is 1-based, so rank 13 with 6 per page goes back to offset 6, which is rank 7.
             // Max keeps the offset at 0 or above.
             int desiredOffset = Mathf.Max(leaderboard.first - 1 - leaderboard.leaderboardLength, 0);
@@ -154,7 +154,7 @@ public class HighscoreScreen : GuiScreen {
         }
 
         GUI.enabled = prevEnabled && (leaderboard.hasNext && !blockRequests);
-        if(PelbevikButtonManager.Button(Master2D.Rectangle("LEADERBOARD_NEXT"), translator.Translate("next"), origStyle)) {
+        if(PelbevikButtonManager.Button(Master2D.Rectangle("LEADERBOARD_NEXT"), translator.Translate("next"), style)) {
             // From rank 7 with 6 per page this gives offset 12, which is rank 13.
             int desiredOffset = leaderboard.first - 1 + leaderboard.leaderboardLength;
             GetScores(selectedLevelId, selectedVehicleId, desiredOffset);
