@@ -58,20 +58,20 @@ public class PauseScreen : GuiScreen {
 		Color startColor = GUI.color;
 
 		GUI.color = FadedColor(new Color(0, 0, 0, contentAlpha));
-		GUIStyle restartStyle = GUIStyles.GetStyle("screen_title_score");
-		GUI.Label(Master2D.Rectangle("PAUSE_TITLE"), translator.Translate("paused"), restartStyle);
+		GUIStyle style = GUIStyles.GetStyle("screen_title_score");
+		GUI.Label(Master2D.Rectangle("PAUSE_TITLE"), translator.Translate("paused"), style);
 		
 		GUI.color = FadedColor(new Color(1, 1, 1, contentAlpha));
-		restartStyle = GUIStyles.GetStyle("block_black");
-		GUI.Label(Master2D.Rectangle("PAUSE_CONTINUE"), translator.Translate("resume_mobile"), restartStyle);
+		style = GUIStyles.GetStyle("block_black");
+		GUI.Label(Master2D.Rectangle("PAUSE_CONTINUE"), translator.Translate("resume_mobile"), style);
 
 		// If the restart button isn't clicked, the else branch still draws the full-area resume
 		// tap in the same frame, so the tap area must not cover the restart button.
-		if (!isChallenge && PelbevikButtonManager.Button(Master2D.Rectangle("PAUSE_RESTART"), translator.Translate("restart"), restartStyle, allowClick)) {
+		if (!isChallenge && PelbevikButtonManager.Button(Master2D.Rectangle("PAUSE_RESTART"), translator.Translate("restart"), style, allowClick)) {
 				StartCoroutine(AskRestart());
 		} else {
-			restartStyle = GUIStyles.GetStyle("blank");
-			if (PelbevikButtonManager.Button(Master2D.Rectangle("PAUSE_TAP"), string.Empty, restartStyle, !showHelp && allowClick, ButtonType.DEFAULT)) {
+			style = GUIStyles.GetStyle("blank");
+			if (PelbevikButtonManager.Button(Master2D.Rectangle("PAUSE_TAP"), string.Empty, style, !showHelp && allowClick, ButtonType.DEFAULT)) {
 				Back();
 			}
 		}
