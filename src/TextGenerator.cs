@@ -138,14 +138,14 @@ public class TextGenerator : MonoBehaviour {
 	/// <param name="font">the font to use</param>
 	/// <param name="fontSize">the size of the font</param>
 	/// <param name="foregroundColor">the color of the font</param>
-	/// <param name="backgroundColor">the color of the dropshadows</param>
+	/// <param name="dropshadowColor">the color of the dropshadows</param>
 	/// <param name="offsets">a collection of offsets to be used for the dropshadows</param>
 	/// <returns>the texture of the text, taken from the cache if this text has already been rendered</returns>
-	public Texture2D GetText(string text, Font font, int fontSize, Color foregroundColor, Color backgroundColor, params Vector2[] offsets) {
+	public Texture2D GetText(string text, Font font, int fontSize, Color foregroundColor, Color dropshadowColor, params Vector2[] offsets) {
 		// The cache key is the text alone. A later call with another font, size, colors or offsets
 		// returns the texture first made for that string.
 		if (!textures.ContainsKey(text)) {
-			textures.Add(text, CreateText(text, font, fontSize, foregroundColor, backgroundColor, offsets));
+			textures.Add(text, CreateText(text, font, fontSize, foregroundColor, dropshadowColor, offsets));
 		}
 		return textures[text];
 	}
@@ -162,7 +162,7 @@ public class TextGenerator : MonoBehaviour {
 		return c;
 	}
 
-	private Texture2D CreateText(string text, Font font, int fontSize, Color foregroundColor, Color backgroundColor, params Vector2[] offsets) {
+	private Texture2D CreateText(string text, Font font, int fontSize, Color foregroundColor, Color dropshadowColor, params Vector2[] offsets) {
 		SetFont(font, ref foreground);
 
 		foreground.material.color = foregroundColor;
@@ -177,7 +177,7 @@ public class TextGenerator : MonoBehaviour {
 
 			if (d < offsets.Length) {
 				dropshadow.pixelOffset = offsets[d];
-				dropshadow.material.color = backgroundColor;
+				dropshadow.material.color = dropshadowColor;
 			} else {
 				dropshadow.material.color = Color.clear;
 			}
