@@ -65,19 +65,19 @@ public class ScoreFloater : HUDFloater {
         return StartCoroutine(DoShow(num, number));
     }
 
-    IEnumerator DoShow(HUDNumber number, int num) {
+    IEnumerator DoShow(HUDNumber number, int score) {
         // Waits a frame so the locations set in Show take effect before colouring.
         yield return null;
         // Scores map to 0..1 between minScore and maxScore; 425 gives 0.5 with the defaults.
         // Color.Lerp clamps, so scores outside the range take the end colours.
-        Color c = Color.Lerp(minColor, maxColor, (float)(num - minScore)/(float)(maxScore - minScore));
+        Color c = Color.Lerp(minColor, maxColor, (float)(score - minScore)/(float)(maxScore - minScore));
 
         foreach(HUDIcon icon in number.GetComponentsInChildren<HUDIcon>()){
             icon.mainColor = c;
 		}
 
         StartCoroutine("FadeIn", number);
-        number.UpdateNumber(num);
+        number.UpdateNumber(score);
 
         Timer t = new Timer(displayTime);
         while(t){
