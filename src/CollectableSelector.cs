@@ -262,8 +262,7 @@ public class CollectableSelector : GuiScreen {
 		StopCoroutine("FadeContent");
 		yield return StartCoroutine("FadeContent", new FadeInfo(0f, fadeDuration * 0.5f));
 		
-		Coroutine req = next ? collectableData.LoadNext () : collectableData.LoadPrev();
-		yield return req;
+		yield return next ? collectableData.LoadNext () : collectableData.LoadPrev();
 		
 		loading = false;
 		

@@ -64,7 +64,7 @@ public class HUDNumber : HUDElement
 			if(elements != null && i <= elements.Length - 1)
 				rect = elements[i];
 			
-			icon.rectangleSettings = rect!=null ? rect : null;
+			icon.rectangleSettings = rect;
 			icon.texture = fontSheet;
 			icon.horizontalCount = horCount;
 			icon.verticalCount = verCount;

@@ -23,8 +23,7 @@ public class SelectionScreen : GuiScreen {
 		}
 		
 		// currentScreen starts at 0, so the list must not be empty.
-		SelectionSubScreen currentScreen = selectionScreens[this.currentScreen];
-		currentScreen.FadeIn(1.0f);
+		selectionScreens[currentScreen].FadeIn(1.0f);
 		FadeIn(1.0f);
 	}
 

@@ -14,8 +14,7 @@ public class Speedometer : MonoBehaviour {
 	
 	float speed {
 		get {
-			float speed = car.roadSpeed;
-			return MpsToMph(speed);
+			return MpsToMph(car.roadSpeed);
 		}
 	}
 	
