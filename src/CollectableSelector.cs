@@ -174,7 +174,7 @@ public class CollectableSelector : GuiScreen {
 		if(l > 0) {
 			// Rect of cell 0,0, used as the origin when the cost label is shifted to each card's
 			// cell.
-			Rect negativelr = grid.tableSettings.GetRect(grid.rect, 0, 0);
+			Rect firstCell = grid.tableSettings.GetRect(grid.rect, 0, 0);
 			
 			for(int i=0; i<l; i++) {
 				CollectableInfo card = collectableData.collectables[i];
@@ -221,8 +221,8 @@ public class CollectableSelector : GuiScreen {
 					Rect costLabelRect = Master2D.Rectangle("CARDS_COST");
 					// The cost label keeps its layout offset inside a cell and is moved by the
 					// card's distance from cell 0,0.
-					costLabelRect.x = negativelr.x + (r.x - negativelr.x);
-					costLabelRect.y += (r.y - negativelr.y);
+					costLabelRect.x = firstCell.x + (r.x - firstCell.x);
+					costLabelRect.y += (r.y - firstCell.y);
 					costLabelRect.width = r.width;
 					GUI.Label(costLabelRect, card.cost.ToString(Globals.numberFormat), costLabelStyle);
 					
