@@ -416,10 +416,10 @@ public class GameOverScreen : GuiScreen {
 		bool pressed = PelbevikButtonManager.Button(backgroundRect, string.Empty, style, ButtonType.DEFAULT);
 		
 		GUI.DrawTexture( iconRect, icon, ScaleMode.ScaleToFit);
-		Texture2D b = style.normal.background;
+		Texture2D background = style.normal.background;
 		style.normal.background = null;
 		GUI.Label( contentRect, content, style);
-		style.normal.background = b;
+		style.normal.background = background;
 		
 		return pressed;
 	}
