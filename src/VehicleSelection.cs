@@ -264,12 +264,12 @@ public class VehicleSelection : SelectionSubScreen
 			
 			if(u.available)
 			{
-				bool changed = PelbevikButtonManager.Toggle(Master2D.Rectangle(string.Format("SELECTION_CAR_UPGRADE_{0}", i)), equip, "", GUIStyles.GetStyle("tile_upgrades"));
+				bool toggledOn = PelbevikButtonManager.Toggle(Master2D.Rectangle(string.Format("SELECTION_CAR_UPGRADE_{0}", i)), equip, "", GUIStyles.GetStyle("tile_upgrades"));
 				
 				// The toggle returns its new state, so a change is found by comparing it with the
 				// current state. Turning one on drops the oldest entries until there is room under
 				// the limit; with a limit of 0 the new one is still added.
-				if(changed && !equip)
+				if(toggledOn && !equip)
 				{
 					if(maxUpgradesSelected >= 0)
 						while(selectedUpgrades.Count > 0 && selectedUpgrades.Count >= maxUpgradesSelected)
@@ -278,7 +278,7 @@ public class VehicleSelection : SelectionSubScreen
 					selectedUpgrades.Add(u);
 					selectedUpgrades.Sort(UpgradeInfo.IdSorter);
 				}
-				else if(!changed && equip)
+				else if(!toggledOn && equip)
 				{
 					selectedUpgrades.Remove(u);
 				}
