@@ -47,10 +47,10 @@ public class ButtonManager : MonoBehaviour {
 	/// <summary>
 	/// Subscribes a HUD button; the returned id is the key for the other calls.
 	/// </summary>
-	public string SubscribeButton(HUDIcon.RectangleSettings rect, string mouseOverSound, string clickSound, int depth, bool allowSelectWithKey) {
+	public string SubscribeButton(HUDIcon.RectangleSettings settings, string mouseOverSound, string clickSound, int depth, bool allowSelectWithKey) {
 		Subscription button = new Subscription();
 		button.id = "button_" + nextId++;
-		button.settings = rect;
+		button.settings = settings;
 		button.mouseOverSound = mouseOverSound;
 		button.clickSound = clickSound;
 		button.depth = depth;
