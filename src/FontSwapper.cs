@@ -61,13 +61,13 @@ public class FontSwapper : MonoBehaviour
         {
             // The copy made below is only used to read the key font; the override is written into
             // the shared definition itself.
-            GUIStyles.GUIStyleDefinition gui = guiStyles.styleDefinitions[i];
+            GUIStyles.GUIStyleDefinition definition = guiStyles.styleDefinitions[i];
 
             // copy current GUI style
-            newStyles.Add(gui);
+            newStyles.Add(definition);
 
             // save font
-            GUIStyle guiStyle = new GUIStyle(gui.GUIstyle);
+            GUIStyle guiStyle = new GUIStyle(definition.GUIstyle);
 
             // iterate our swap rules
             foreach (FontSetting setting in fontOverrides)
