@@ -166,8 +166,8 @@ public class HUDNumber : HUDElement
 		var elem = Master2D.GetElement2D(elem2D);
 		// Shifts the shared 2D element itself, which moves every icon placed by that element, and
 		// the shift is computed again on each update.
-		var rectt = elem.rect;
-		rectt.x += shift_x;
-		elem.rect = rectt;
+		var shiftedRect = elem.rect;
+		shiftedRect.x += shift_x;
+		elem.rect = shiftedRect;
 	}
 }
