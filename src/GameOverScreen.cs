@@ -375,7 +375,7 @@ public class GameOverScreen : GuiScreen {
 		
 		// Draw Result
 		s					 = GUIStyles.GetStyle("text_black");
-		int bonus			 = challengeResult==ServerResponse.UNKNOWN ? 0 : 3;
+		int bonus			 = challengeResult==ServerResponse.UNKNOWN ? 0 : ChallengeScreen.COINS_PER_CHALLENGE;
 		
 		GUI.DrawTexture( Master2D.Rectangle("GAME_OVER_CH_BONUS_ICON"), coinIcon, ScaleMode.ScaleToFit );
 		GUI.Label( Master2D.Rectangle("GAME_OVER_CH_BONUS_TEXT"), string.Format("+{0}", bonus), s );
